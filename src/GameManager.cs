@@ -69,7 +69,7 @@ namespace ZalbeTix
             // The title screen is activated before MusicManager.Init, which checks its activeSelf
             // to choose the title music over the background music.
             this.titleScreen.gameObject.SetActive( true );
-            this.backgroundManager.ChangeBackgroundTo( this.backgroundManager.initialBackgroundIndex, instant: true );
+            this.backgroundManager.ChangeBackgroundTo( this.backgroundManager.initialBackgroundIndex, instantChange: true );
             this.audioManager.Init();
             this.musicManager.Init(backgroundManager);
             this.sfxPlayer.Init();
@@ -103,7 +103,7 @@ namespace ZalbeTix
             this.backgroundManager.ResetOwnedStatus( this.backgroundData.backgrounds.Length );
             this.inventory.UpdateOwnedObjectStatus();
             this.weaponManager.EquipNew( 0 );
-            this.backgroundManager.ChangeBackgroundTo( 0, instant: false );
+            this.backgroundManager.ChangeBackgroundTo( 0, instantChange: false );
             this.inventory.OnDataReset();
 
             this.tutorialManager.OnDataReset();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ZalbeTix;
-using ZalbeTix.Utils;
 
 namespace ZalbeTix.Weapons
 {

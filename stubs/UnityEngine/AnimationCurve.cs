@@ -1,0 +1,85 @@
+// Stand-in for Unity's UnityEngine.AnimationCurve: plain value type for running the game scripts without the engine.
+using System;
+
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time;
+        public float value;
+
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+        }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        private Keyframe[] m_keys;
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public Keyframe[] keys
+        {
+            get { return (Keyframe[])m_keys.Clone(); }
+            set
+            {
+                m_keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                SortKeys();
+            }
+        }
+
+        public int length { get { return m_keys.Length; } }
+
+        public int AddKey(float time, float value)
+        {
+            Keyframe[] grown = new Keyframe[m_keys.Length + 1];
+            Array.Copy(m_keys, grown, m_keys.Length);
+            grown[m_keys.Length] = new Keyframe(time, value);
+            m_keys = grown;
+            SortKeys();
+            return Array.FindIndex(m_keys, k => k.time == time);
+        }
+
+        public float Evaluate(float time)
+        {
+            if (m_keys.Length == 0) return 0f;
+            if (time <= m_keys[0].time) return m_keys[0].value;
+            Keyframe last = m_keys[m_keys.Length - 1];
+            if (time >= last.time) return last.value;
+            for (int i = 1; i < m_keys.Length; i++)
+            {
+                Keyframe a = m_keys[i - 1];
+                Keyframe b = m_keys[i];
+                if (time <= b.time)
+                {
+                    float span = b.time - a.time;
+                    if (span <= 0f) return b.value;
+                    return a.value + (b.value - a.value) * ((time - a.time) / span);
+                }
+            }
+            return last.value;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+
+        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
+        }
+
+        private void SortKeys()
+        {
+            Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
+        }
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for Unity's UnityEngine.Camera: orthographic projection between screen pixels and the world.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public Rect rect = new Rect(0f, 0f, 1f, 1f);
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (Component c in StandIn.components)
+                {
+                    if (c is Camera cam && cam.enabled && !cam.destroyed && cam.tag == "MainCamera" && cam.gameObject.activeInHierarchy) return cam;
+                }
+                return null;
+            }
+        }
+
+        float Aspect { get { return (Screen.width * rect.width) / (Screen.height * rect.height); } }
+
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float vx = (screen.x / Screen.width - rect.x) / rect.width;
+            float vy = (screen.y / Screen.height - rect.y) / rect.height;
+            Vector3 p = transform.position;
+            return new Vector3(p.x + (vx * 2f - 1f) * orthographicSize * Aspect, p.y + (vy * 2f - 1f) * orthographicSize, p.z + screen.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            Vector3 p = transform.position;
+            float vx = ((world.x - p.x) / (orthographicSize * Aspect) + 1f) / 2f;
+            float vy = ((world.y - p.y) / orthographicSize + 1f) / 2f;
+            return new Vector3((vx * rect.width + rect.x) * Screen.width, (vy * rect.height + rect.y) * Screen.height, world.z - p.z);
+        }
+    }
+}
