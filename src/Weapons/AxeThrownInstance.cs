@@ -61,9 +61,7 @@ namespace ZalbeTix.Weapons
 
                 if (primaryHitPart)
                 {
-                    // The argument order here (edge start, edge end, part position) differs from
-                    // Chainsaw and CricketBat, which pass the part position first.
-                    Vector3 point = (Vector3)characterManager.GetBestIntersectionPointForEdge(bladeEdgeStart.position, bladeEdgeEnd.position, primaryHitPart.transform.position, true);
+                    Vector3 point = (Vector3)characterManager.GetBestIntersectionPointForEdge(primaryHitPart.transform.position, bladeEdgeStart.position, bladeEdgeEnd.position, true);
                     this.OnAxeStrikeBody(primaryHitPart, point);
                 }
                 else
