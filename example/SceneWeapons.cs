@@ -7,6 +7,8 @@ namespace ZalbeTix.Example
     public partial class Scene
     {
         public const int BloodPerLevel = 30;
+        // A thrown copy's own hit is enough to raise its level by one.
+        public const int ThrownBloodPerLevel = 10;
 
         void CreateWeapons(WeaponData data)
         {
@@ -68,7 +70,7 @@ namespace ZalbeTix.Example
             GameObject thrown = Obj("Thrown Axe", prefabs.transform);
             Body(thrown, 0f);
             AxeThrownInstance instance = Add<AxeThrownInstance>(thrown);
-            instance.bloodiedSpriteManager = Bloodied(BloodPerLevel, SpriteObj("Thrown Axe Sprite", thrown.transform));
+            instance.bloodiedSpriteManager = Bloodied(ThrownBloodPerLevel, SpriteObj("Thrown Axe Sprite", thrown.transform));
             instance.bladeEdgeStart = Obj("Edge Start", thrown.transform, -0.15f, 0.2f).transform;
             instance.bladeEdgeEnd = Obj("Edge End", thrown.transform, 0.15f, 0.2f).transform;
             instance.bloodRewardOnThrownHit = 15;
@@ -107,7 +109,7 @@ namespace ZalbeTix.Example
             GameObject thrown = Obj("Thrown Machete", prefabs.transform);
             Body(thrown, 0f);
             MacheteThrownInstance instance = Add<MacheteThrownInstance>(thrown);
-            instance.bloodiedSpriteManager = Bloodied(BloodPerLevel, SpriteObj("Thrown Machete Sprite", thrown.transform));
+            instance.bloodiedSpriteManager = Bloodied(ThrownBloodPerLevel, SpriteObj("Thrown Machete Sprite", thrown.transform));
             instance.bladeStickPoint = Obj("Stick Point", thrown.transform, 0f, 0.1f).transform;
             instance.bloodRewardOnThrownHit = 12;
             instance.damageOnThrownHit = 12f;
@@ -181,7 +183,7 @@ namespace ZalbeTix.Example
             sphere.speedNeededToStab = 3f;
             sphere.forceAppliedOnBladeStab = 0.2f;
             sphere.sfxOnBladeStab = Sfx("Sphere Stab");
-            sphere.flySpeed = 6f;
+            sphere.flySpeed = 4f;
             sphere.forceAppliedOnImpact = 0.2f;
             sphere.sfxOnActivate = Sfx("Sphere Activate");
             sphere.sfxOnThrow = Sfx("Sphere Throw");
@@ -195,7 +197,8 @@ namespace ZalbeTix.Example
             sphere.giveBloodCurve = Curve(0f, 1f, 5f, 1f, 5.1f, 0f);
             sphere.bloodPerSecondWhileDrilling = 20f;
             sphere.bloodRewardTickCooldown = 0.25f;
-            sphere.deactivateTimeout = 2f;
+            // A release from the far corners is still flying when this runs out: a miss.
+            sphere.deactivateTimeout = 0.5f;
             return sphere;
         }
 
@@ -318,7 +321,8 @@ namespace ZalbeTix.Example
             knife.tapOffset = 0.3f;
             knife.maxSlideY = 0.6f;
             knife.cycleDuration = 0.5f;
-            knife.cycleSlideCurve = Curve(0f, 0f, 0.5f, 1f, 1f, 0f, 1.5f, 1f, 2f, 0f);
+            // One stroke per run of the cycle (two cycleDurations), fully out when its horn plays at 0.8.
+            knife.cycleSlideCurve = Curve(0f, 0f, 0.8f, 1f, 1.6f, 0f, 2f, 0f);
             knife.stabCooldown = 0.3f;
             knife.bloodRewardOnStab = 6;
             knife.forceAppliedOnStab = 0.3f;
@@ -342,7 +346,7 @@ namespace ZalbeTix.Example
             thrown.SetActive(false);
             Body(thrown, 0f);
             WoodenStakeInstance instance = Add<WoodenStakeInstance>(thrown);
-            instance.bloodiedSpriteManager = Bloodied(BloodPerLevel, SpriteObj("Stake Sprite", thrown.transform));
+            instance.bloodiedSpriteManager = Bloodied(ThrownBloodPerLevel, SpriteObj("Stake Sprite", thrown.transform));
             instance.stakeTip = Obj("Stake Tip", thrown.transform, 0f, 0.25f).transform;
             instance.bloodRewardOnThrownHit = 12;
             instance.bloodRewardOnPoke = 3;

@@ -42,6 +42,8 @@ namespace ZalbeTix.Weapons
             this.characterManager = characterManager;
             this.sfxPlayer = sfxPlayer;
             this.axeController = axeController;
+
+            bloodiedSpriteManager.Init();
         }
 
         public void Update()
