@@ -138,7 +138,7 @@ namespace ZalbeTix.Example
             expressions.shockHoldMax = 0.8f;
 
             damage.damageOnImpact = 5f;
-            damage.impactCooldown = 0.5f;
+            damage.impactCooldown = 1.5f;
             damage.impactForceBloodThreshold = 3f;
             damage.bloodEarnedOnImpact = 5;
             damage.healthMax = 100f;

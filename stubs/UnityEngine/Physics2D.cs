@@ -236,25 +236,28 @@ namespace UnityEngine
                         a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = vb - va, contacts = new[] { new ContactPoint2D { point = point, collider = b, otherCollider = a } } }, SendMessageOptions.DontRequireReceiver);
                         b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = va - vb, contacts = new[] { new ContactPoint2D { point = point, collider = a, otherCollider = b } } }, SendMessageOptions.DontRequireReceiver);
                     }
-                    if (bb == null && ba != null && ba.Simulated) PushOut(ba, ra, rb, overlapX, overlapY);
-                    else if (ba == null && bb != null && bb.Simulated) PushOut(bb, rb, ra, overlapX, overlapY);
+                    if (bb == null && ba != null && ba.Simulated) PushOut(ba, ra, rb);
+                    else if (ba == null && bb != null && bb.Simulated) PushOut(bb, rb, ra);
                 }
             }
             overlapping = now;
         }
 
-        static void PushOut(Rigidbody2D body, Rect moving, Rect fixedBox, float overlapX, float overlapY)
+        /// <summary>Moves the body out along the axis of least penetration and stops it on that axis.</summary>
+        static void PushOut(Rigidbody2D body, Rect moving, Rect fixedBox)
         {
-            if (overlapY <= overlapX)
+            bool above = moving.y + moving.height / 2f >= fixedBox.y + fixedBox.height / 2f;
+            bool right = moving.x + moving.width / 2f >= fixedBox.x + fixedBox.width / 2f;
+            float depthY = above ? fixedBox.yMax - moving.yMin : moving.yMax - fixedBox.yMin;
+            float depthX = right ? fixedBox.xMax - moving.xMin : moving.xMax - fixedBox.xMin;
+            if (depthY <= depthX)
             {
-                float sign = moving.y + moving.height / 2f >= fixedBox.y + fixedBox.height / 2f ? 1f : -1f;
-                body.transform.position += new Vector3(0f, overlapY * sign, 0f);
+                body.transform.position += new Vector3(0f, above ? depthY : -depthY, 0f);
                 body.velocity = new Vector2(body.velocity.x, 0f);
             }
             else
             {
-                float sign = moving.x + moving.width / 2f >= fixedBox.x + fixedBox.width / 2f ? 1f : -1f;
-                body.transform.position += new Vector3(overlapX * sign, 0f, 0f);
+                body.transform.position += new Vector3(right ? depthX : -depthX, 0f, 0f);
                 body.velocity = new Vector2(0f, body.velocity.y);
             }
         }

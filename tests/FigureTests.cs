@@ -1,0 +1,194 @@
+using System;
+using UnityEngine;
+using Xunit;
+using ZalbeTix.Character;
+using ZalbeTix.Weapons;
+
+namespace ZalbeTix.Tests
+{
+    public class FigureTests : GameTest
+    {
+        [Fact]
+        public void HitsShowInjuriesAndPatchesForTheHealthLostAShockedFaceAndTheEyesBlink()
+        {
+            CloseTitle();
+            Do("down 500 250", "move 150 250", "wait 0.1");
+            float afterSlash = Health;
+            Assert.True(afterSlash < scene.damage.healthMax);
+            Assert.True(scene.expressions.shockedSet[0].activeSelf);
+            Do("up", "wait 0.5");
+            Assert.True(Health < afterSlash);
+            float health = Health / scene.damage.healthMax;
+            Assert.Equal(Mathf.FloorToInt((1f - health) * scene.damage.shownInjuriesSoftMax), ShownInjuries());
+            Assert.Equal(20 - Mathf.FloorToInt(20f * health), player.Patches());
+            Do("wait 1");
+            Assert.True(scene.expressions.normalSet[0].activeSelf);
+            Assert.False(scene.expressions.shockedSet[0].activeSelf);
+            bool blinked = false;
+            for (int frame = 0; frame < 300 && !blinked; frame++)
+            {
+                Do("wait 0.016");
+                blinked = scene.expressions.eyesClosed.activeSelf;
+            }
+            Assert.True(blinked);
+            Do("wait 0.3");
+            Assert.False(scene.expressions.eyesClosed.activeSelf);
+        }
+
+        [Fact]
+        public void ALegDroppedOntoTheFloorPaysOncePerCooldown()
+        {
+            Equip("Hook Hand");
+            for (int drop = 0; drop < 2; drop++)
+            {
+                Drop(300);
+                int blood = Blood;
+                float health = Health;
+                for (int frame = 0; frame < 120 && Blood == blood; frame++) Do("wait 0.016");
+                Assert.True(Sound("Impact"));
+                Assert.True(Effect("Small Splat"));
+                Do("wait 0.5");
+                Assert.Equal(blood + scene.damage.bloodEarnedOnImpact, Blood);
+                Assert.Equal(health - scene.damage.damageOnImpact, Health);
+                Do(FormattableString.Invariant($"wait {scene.damage.impactCooldown}"));
+            }
+        }
+
+        [Fact]
+        public void ImpactsFromTheFiguresOwnPartsInsideTheCooldownOrBelowTheThresholdPayNothing()
+        {
+            Equip("Hook Hand");
+            Vector3 arm = scene.character.armLeft.transform.position;
+            Do("down " + At(arm), "wait 0.2");
+            int blood = Blood;
+            Do("move " + At(arm, 50f), "wait 0.3");
+            Assert.True(scene.character.armLeft.transform.position.x > scene.character.body.transform.position.x - 0.3f);
+            Assert.Equal(blood, Blood);
+            Do("up", "wait 0.5");
+
+            Drop(300);
+            Do("wait 0.7");
+            Drop(200);
+            blood = Blood;
+            Do("wait 1");
+            Assert.Equal(blood, Blood);
+
+            Do(FormattableString.Invariant($"wait {scene.damage.impactCooldown}"));
+            Drop(40);
+            blood = Blood;
+            float health = Health;
+            Do("wait 1");
+            Assert.Equal(blood, Blood);
+            Assert.Equal(health, Health);
+        }
+
+        [Fact]
+        public void DeathSlowsTimePaysOnceAndResetsAfterAQuietSpellOnceLetGo()
+        {
+            Equip("Hook Hand");
+            int paid = Kill();
+            Assert.True(paid >= scene.damage.bloodRewardOnDeath);
+            Assert.True(scene.expressions.deadSet[0].activeSelf);
+            Assert.True(Sound("Death"));
+            Assert.True(Effect("Death Effect"));
+            Assert.Equal(Color.red, game.colorOverlay.GetComponent<SpriteRenderer>().color);
+            Assert.True(game.musicManager.currentSource.volume < 1f);
+            Assert.Equal(scene.damage.timeScaleShiftCurve.Evaluate(0f), Time.timeScale);
+            Assert.Equal(game.timeManager.slowFixedTimeScale, Time.fixedDeltaTime);
+            Do("wait 1.2");
+            Assert.InRange(Time.timeScale, 0.3f, 0.9f);
+            Do("wait 0.4");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(0.02f, Time.fixedDeltaTime);
+            Do("wait 4");
+            Assert.True(game.character.IsDead());
+            Do("up", "wait 0.5");
+            Assert.True(game.character.IsDead());
+            Do("wait 2");
+            Assert.False(game.character.IsDead());
+            Assert.Equal(scene.damage.healthMax, Health);
+        }
+
+        [Fact]
+        public void WhileDyingHitsPayNoSecondRewardAndTheResetButtonIsIgnored()
+        {
+            Equip("Hook Hand");
+            Kill();
+            int blood = Blood;
+            Do("move 100 500", "move 540 500");
+            Assert.InRange(Blood - blood, 1, scene.damage.bloodRewardOnDeath - 1);
+            Do("press Reset_Scene_Button");
+            Assert.True(game.character.IsDead());
+            Assert.Equal(0f, Health);
+        }
+
+        [Fact]
+        public void TheResetButtonRestoresTheFigureAndHidesThrownWeapons()
+        {
+            Vector3[] pose = Pose();
+            CloseTitle();
+            Do("down 500 250", "move 150 250", "wait 0.3", "up", "wait 0.5");
+            Do("key 2", "press Inventory_Button", "wait 0.5", "press Hook_Hand", "press Inventory_Button", "wait 0.5");
+            Drop(300);
+            Do("wait 0.2");
+            Assert.NotEqual(pose, Pose());
+            Assert.True(ShownInjuries() > 0);
+            AxeThrownInstance[] thrown = UnityEngine.Object.FindObjectsOfType<AxeThrownInstance>();
+            Assert.Contains(thrown, axe => axe.gameObject.activeSelf);
+            Do("press Reset_Scene_Button");
+            Assert.True(game.colorOverlay.GetComponent<SpriteRenderer>().color.a > 0f);
+            Assert.Equal(pose, Pose());
+            Assert.Equal(scene.damage.healthMax, Health);
+            Assert.Equal(0, ShownInjuries());
+            Assert.Equal(0, player.Patches());
+            Assert.True(scene.expressions.normalSet[0].activeSelf);
+            Assert.DoesNotContain(thrown, axe => axe.gameObject.activeSelf);
+        }
+
+        /// <summary>Hooks the left leg, lifts it by the given pixels and lets go.</summary>
+        void Drop(float height)
+        {
+            Vector3 leg = scene.character.legLeft.transform.position;
+            Do("down " + At(leg, 0f, 50f), "wait 0.2", "move " + At(leg, 0f, 50f + height), "wait 0.3", "up");
+        }
+
+        /// <summary>Hooks the left leg and swings it until the figure dies; returns the blood paid in the last frame.</summary>
+        int Kill()
+        {
+            Do("down " + At(scene.character.legLeft.transform.position, 0f, 50f), "wait 0.2");
+            int before = Blood;
+            for (int frame = 0; frame < 300 && !game.character.IsDead(); frame++)
+            {
+                before = Blood;
+                Do(frame % 2 == 0 ? "move 100 500" : "move 540 500");
+            }
+            Assert.True(game.character.IsDead());
+            return Blood - before;
+        }
+
+        Vector3[] Pose()
+        {
+            CharacterManager c = scene.character;
+            return new[] { c.head.transform.position, c.body.transform.position, c.armLeft.transform.position, c.armRight.transform.position, c.legLeft.transform.position, c.legRight.transform.position };
+        }
+
+        int ShownInjuries()
+        {
+            int shown = 0;
+            foreach (InjurySprite injury in scene.character.GetComponentsInChildren<InjurySprite>(true)) if (injury.Show) shown++;
+            return shown;
+        }
+
+        static bool Sound(string name)
+        {
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) if (source.isPlaying && source.clip.name.StartsWith(name)) return true;
+            return false;
+        }
+
+        static bool Effect(string name)
+        {
+            foreach (ParticleSystem effect in UnityEngine.Object.FindObjectsOfType<ParticleSystem>()) if (effect.isPlaying && effect.name.StartsWith(name)) return true;
+            return false;
+        }
+    }
+}
