@@ -185,7 +185,7 @@ namespace ZalbeTix.Example
                 BackgroundBehaviour behaviour = Add<BackgroundBehaviour>(prefab);
                 behaviour.music = Clip(names[i] + " Music", 60f);
                 behaviour.objectTintColor = tints[i];
-                data.backgrounds[i] = new Background { name = names[i], prefab = prefab, storeData = Store(names[i], 150 * i) };
+                data.backgrounds[i] = new Background { name = names[i] + " Background", prefab = prefab, storeData = Store(names[i], 150 * i) };
             }
         }
 

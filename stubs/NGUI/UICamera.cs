@@ -6,7 +6,9 @@ public class UICamera : MonoBehaviour
 {
     public static GameObject hoveredObject;
     public LayerMask eventReceiverMask = -1;
+    public float touchClickThreshold = 40f;
     private GameObject pressed;
+    private Vector2 totalDelta;
 
     void Update()
     {
@@ -21,10 +23,12 @@ public class UICamera : MonoBehaviour
         if (touch.phase == TouchPhase.Began)
         {
             pressed = hoveredObject;
+            totalDelta = Vector2.zero;
             if (pressed) pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         }
         else if (touch.phase == TouchPhase.Moved && pressed)
         {
+            totalDelta += touch.deltaPosition;
             pressed.SendMessage("OnDrag", touch.deltaPosition, SendMessageOptions.DontRequireReceiver);
         }
         else if (touch.phase == TouchPhase.Ended && pressed)
@@ -32,7 +36,7 @@ public class UICamera : MonoBehaviour
             GameObject released = pressed;
             pressed = null;
             released.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-            if (released == hoveredObject) released.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+            if (released == hoveredObject && totalDelta.magnitude <= touchClickThreshold) released.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         }
     }
 }
