@@ -101,9 +101,7 @@ namespace ZalbeTix.Example
             character.centreOfMass = Obj("Centre Of Mass", body.transform).transform;
             Rigidbody2D head = Part("Head", figure.transform, 0f, 1.85f, 0.45f, 0.45f, out character.head);
             Pin(head, body, new Vector2(0f, -0.25f), new Vector2(0f, 0.4f));
-            GameObject zone = Obj("Head Input Zone", head.transform);
-            character.headInputZone = Box(zone, 0.6f, 0.6f);
-            Add<BodyPart>(zone);
+            Pin(Part("Head Input Zone", figure.transform, 0f, 1.85f, 0.6f, 0.6f, out character.headInputZone), head, Vector2.zero, Vector2.zero);
             Pin(Part("Arm Left", figure.transform, -0.35f, 1.2f, 0.15f, 0.6f, out character.armLeft), body, new Vector2(0f, 0.3f), new Vector2(-0.35f, 0.3f));
             Pin(Part("Arm Right", figure.transform, 0.35f, 1.2f, 0.15f, 0.6f, out character.armRight), body, new Vector2(0f, 0.3f), new Vector2(0.35f, 0.3f));
             // Joints pull one way only, so the figure hangs from its left leg, which stands on the floor.

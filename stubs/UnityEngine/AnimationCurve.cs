@@ -35,18 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return m_keys.Length; } }
-
-        public int AddKey(float time, float value)
-        {
-            Keyframe[] grown = new Keyframe[m_keys.Length + 1];
-            Array.Copy(m_keys, grown, m_keys.Length);
-            grown[m_keys.Length] = new Keyframe(time, value);
-            m_keys = grown;
-            SortKeys();
-            return Array.FindIndex(m_keys, k => k.time == time);
-        }
-
         public float Evaluate(float time)
         {
             if (m_keys.Length == 0) return 0f;
@@ -65,16 +53,6 @@ namespace UnityEngine
                 }
             }
             return last.value;
-        }
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
         }
 
         private void SortKeys()

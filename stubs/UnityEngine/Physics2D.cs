@@ -112,9 +112,6 @@ namespace UnityEngine
 
     public class SpringJoint2D : AnchoredJoint2D
     {
-        public float distance;
-        public float frequency;
-        public float dampingRatio;
     }
 
     public struct JointMotor2D

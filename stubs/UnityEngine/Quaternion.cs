@@ -47,29 +47,6 @@ namespace UnityEngine
             return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double sinX = 2.0 * (w * x - y * z);
-                if (sinX > 1.0) sinX = 1.0;
-                if (sinX < -1.0) sinX = -1.0;
-                double ax = Math.Asin(sinX);
-                double ay = Math.Atan2(2.0 * (x * z + w * y), 1.0 - 2.0 * (x * x + y * y));
-                double az = Math.Atan2(2.0 * (x * y + w * z), 1.0 - 2.0 * (x * x + z * z));
-                return new Vector3(ToDegrees(ax), ToDegrees(ay), ToDegrees(az));
-            }
-        }
-
-        private static float ToDegrees(double radians)
-        {
-            double d = radians * 180.0 / Math.PI;
-            d = d % 360.0;
-            if (d < 0.0) d += 360.0;
-            float f = (float)d;
-            return f >= 360f ? 0f : f + 0f;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
