@@ -91,7 +91,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     f.SetValue(target, CopyValue(f.GetValue(source), map));
                 }
             }
@@ -115,7 +115,7 @@ namespace UnityEngine
                 foreach (object item in list) copy.Add(CopyValue(item, map));
                 return copy;
             }
-            if (t.IsSerializable && !(value is Delegate))
+            if (t.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
             {
                 object copy = RuntimeHelpers.GetUninitializedObject(t);
                 CopyFields(value, copy, map, typeof(object));
