@@ -25,7 +25,6 @@ namespace ZalbeTix.Example
         public DamageManager damage;
         public ExpressionManager expressions;
         public DebugCheats cheats;
-        public UIViewport viewport;
         public Transform interfaceRoot;
 
         Texture2D blank = new Texture2D(4, 4);

@@ -29,7 +29,7 @@ namespace ZalbeTix.Example
 
             GameObject viewCam = Obj("Viewport Camera", root.transform, 0f, 0f, -10f);
             viewportCamera = Add<Camera>(viewCam);
-            viewport = Add<UIViewport>(viewCam);
+            UIViewport viewport = Add<UIViewport>(viewCam);
             viewport.sourceCamera = mainCamera;
             viewport.topLeft = Obj("Viewport Top Left", root.transform, -1.8432f, 2.7648f).transform;
             viewport.bottomRight = Obj("Viewport Bottom Right", root.transform, 1.8432f, 1.3824f).transform;

@@ -20,8 +20,6 @@ public class UITweener : MonoBehaviour
         Sample(0f);
     }
 
-    public bool isPlaying { get { return playing; } }
-
     void Update()
     {
         if (!playing) return;

@@ -22,17 +22,8 @@ namespace UnityEngine
 
         public AnimationCurve(params Keyframe[] keys)
         {
-            this.keys = keys;
-        }
-
-        public Keyframe[] keys
-        {
-            get { return (Keyframe[])m_keys.Clone(); }
-            set
-            {
-                m_keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-                SortKeys();
-            }
+            m_keys = (Keyframe[])keys.Clone();
+            Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
         }
 
         public float Evaluate(float time)
@@ -53,11 +44,6 @@ namespace UnityEngine
                 }
             }
             return last.value;
-        }
-
-        private void SortKeys()
-        {
-            Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time));
         }
     }
 }

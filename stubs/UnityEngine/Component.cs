@@ -11,7 +11,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner.transform; } }
         public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
+        public string tag { get { return owner.tag; } }
 
         public Rigidbody2D rigidbody2D
         {
@@ -27,14 +27,10 @@ namespace UnityEngine
         }
 
         public Camera camera { get { return GetComponent<Camera>(); } }
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(false); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-        public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, null, options); }
     }
 
     public class Behaviour : Component
@@ -99,11 +95,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             StandIn.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName);
-        }
-
-        public void CancelInvoke()
-        {
-            StandIn.invokes.RemoveAll(i => i.owner == this);
         }
 
         public bool IsInvoking(string methodName)

@@ -13,8 +13,6 @@ namespace UnityEngine
         internal bool activeSelfField = true;
         internal List<Component> components = new List<Component>();
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name)
         {
             objectName = name;
@@ -80,8 +78,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-
         void Collect<T>(List<T> list, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy) return;
@@ -89,11 +85,7 @@ namespace UnityEngine
             foreach (Transform child in transform.children) child.gameObject.Collect(list, includeInactive);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {

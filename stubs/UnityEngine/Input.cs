@@ -5,7 +5,6 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public Vector2 rawPosition;
         public Vector2 deltaPosition;

@@ -42,7 +42,7 @@ namespace UnityEngine
         public float duration = 1f;
         public bool loop;
         public bool enableEmission = true;
-        public int particleCount { get; private set; }
+        internal int particleCount;
         [System.NonSerialized] private bool playing;
         [System.NonSerialized] private float startTime;
 

@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            var source = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(source, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
@@ -54,7 +54,7 @@ namespace UnityEngine
             copy.transform.localPosition = position;
             copy.transform.localRotation = rotation;
             if (copy.activeInHierarchy) StandIn.OnBecameActive(copy);
-            return (Object)map[original];
+            return copy;
         }
 
         static GameObject CloneTree(GameObject source, Dictionary<object, object> map)

@@ -136,14 +136,11 @@ namespace UnityEngine
     {
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts;
-        public Collider2D collider { get { return contacts[0].collider; } }
-        public GameObject gameObject { get { return contacts[0].collider.gameObject; } }
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public float fraction;
     }
 
@@ -181,7 +178,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D c in Colliders(layerMask))
             {
-                if (c.Crosses(start, end, out float fraction)) hits.Add(new RaycastHit2D { collider = c, fraction = fraction, point = start + (end - start) * fraction });
+                if (c.Crosses(start, end, out float fraction)) hits.Add(new RaycastHit2D { collider = c, fraction = fraction });
             }
             hits.Sort((a, b) => a.fraction.CompareTo(b.fraction));
             return hits.ToArray();

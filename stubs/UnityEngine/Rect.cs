@@ -19,20 +19,15 @@ namespace UnityEngine
             m_height = height;
         }
 
-        public float x { get { return m_x; } set { m_x = value; } }
-        public float y { get { return m_y; } set { m_y = value; } }
-        public float width { get { return m_width; } set { m_width = value; } }
-        public float height { get { return m_height; } set { m_height = value; } }
+        public float x { get { return m_x; } }
+        public float y { get { return m_y; } }
+        public float width { get { return m_width; } }
+        public float height { get { return m_height; } }
 
         public float xMin { get { return m_x; } }
         public float yMin { get { return m_y; } }
         public float xMax { get { return m_x + m_width; } }
         public float yMax { get { return m_y + m_height; } }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
 
         public static bool operator ==(Rect a, Rect b)
         {

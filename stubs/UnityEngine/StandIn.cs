@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class StandIn
     {
-        public const float FrameTime = 1f / 60f;
+        const float FrameTime = 1f / 60f;
 
         internal static List<GameObject> gameObjects = new List<GameObject>();
         internal static List<Component> components = new List<Component>();
@@ -51,7 +51,7 @@ namespace UnityEngine
         public static void SetTouch(Vector2 screenPosition, TouchPhase phase)
         {
             Vector2 last = Input.touchList.Count > 0 ? Input.touchList[0].position : screenPosition;
-            var touch = new Touch { fingerId = 0, position = screenPosition, rawPosition = screenPosition, phase = phase, deltaPosition = screenPosition - last };
+            var touch = new Touch { position = screenPosition, rawPosition = screenPosition, phase = phase, deltaPosition = screenPosition - last };
             Input.touchList.Clear();
             Input.touchList.Add(touch);
         }
@@ -59,7 +59,7 @@ namespace UnityEngine
         /// <summary>The key is down for the next frame only.</summary>
         public static void PressKey(KeyCode key) { Input.keysDown.Add(key); }
 
-        /// <summary>Runs frames until the given scaled-independent real time has passed.</summary>
+        /// <summary>Runs frames for the given seconds of unscaled time.</summary>
         public static void Wait(float seconds)
         {
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
@@ -116,7 +116,7 @@ namespace UnityEngine
             {
                 Touch t = Input.touchList[0];
                 if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) Input.touchList.Clear();
-                else Input.touchList[0] = new Touch { fingerId = 0, position = t.position, rawPosition = t.rawPosition, phase = TouchPhase.Stationary };
+                else Input.touchList[0] = new Touch { position = t.position, rawPosition = t.rawPosition, phase = TouchPhase.Stationary };
             }
         }
 

@@ -8,7 +8,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return StandIn.frameCount; } }
 
         internal static void Advance(float unscaledDelta)
         {
