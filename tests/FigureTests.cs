@@ -45,7 +45,7 @@ namespace ZalbeTix.Tests
                 int blood = Blood;
                 float health = Health;
                 for (int frame = 0; frame < 120 && Blood == blood; frame++) Do("wait 0.016");
-                Assert.True(Sound("Impact"));
+                Assert.True(Playing("Impact"));
                 Assert.True(Effect("Small Splat"));
                 Do("wait 0.5");
                 Assert.Equal(blood + scene.damage.bloodEarnedOnImpact, Blood);
@@ -89,7 +89,7 @@ namespace ZalbeTix.Tests
             int paid = Kill();
             Assert.True(paid >= scene.damage.bloodRewardOnDeath);
             Assert.True(scene.expressions.deadSet[0].activeSelf);
-            Assert.True(Sound("Death"));
+            Assert.True(Playing("Death"));
             Assert.True(Effect("Death Effect"));
             Assert.Equal(Color.red, game.colorOverlay.GetComponent<SpriteRenderer>().color);
             Assert.True(game.musicManager.currentSource.volume < 1f);
@@ -177,18 +177,6 @@ namespace ZalbeTix.Tests
             int shown = 0;
             foreach (InjurySprite injury in scene.character.GetComponentsInChildren<InjurySprite>(true)) if (injury.Show) shown++;
             return shown;
-        }
-
-        static bool Sound(string name)
-        {
-            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) if (source.isPlaying && source.clip.name.StartsWith(name)) return true;
-            return false;
-        }
-
-        static bool Effect(string name)
-        {
-            foreach (ParticleSystem effect in UnityEngine.Object.FindObjectsOfType<ParticleSystem>()) if (effect.isPlaying && effect.name.StartsWith(name)) return true;
-            return false;
         }
     }
 }

@@ -53,6 +53,18 @@ namespace ZalbeTix.Tests
             Do("key 2", "press Inventory_Button", "wait 0.5", "press " + storeLabel.Replace(' ', '_'), "press Inventory_Button", "wait 0.5");
         }
 
+        /// <summary>A sound whose clip name starts with the given text is playing.</summary>
+        protected static bool Playing(string clip)
+        {
+            return Array.Exists(UnityEngine.Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.clip.name.StartsWith(clip));
+        }
+
+        /// <summary>A particle effect whose name starts with the given text is playing.</summary>
+        protected static bool Effect(string name)
+        {
+            return Array.Exists(UnityEngine.Object.FindObjectsOfType<ParticleSystem>(), effect => effect.isPlaying && effect.name.StartsWith(name));
+        }
+
         public void Dispose()
         {
             File.Delete(SaveData.savePath);

@@ -8,11 +8,6 @@ namespace ZalbeTix.Tests
 {
     public class StoreTests : GameTest
     {
-        internal static bool Playing(string clip)
-        {
-            return Object.FindObjectsOfType<AudioSource>().Any(source => source.isPlaying && source.clip.name == clip);
-        }
-
         Color Overlay { get { return game.colorOverlay.GetComponent<SpriteRenderer>().color; } }
         AudioSource Music { get { return game.musicManager.currentSource; } }
 
@@ -207,7 +202,7 @@ namespace ZalbeTix.Tests
             Do("press Inventory_Button", "wait 0.5", "press Machete");
             Assert.Equal(100, Blood);
             Assert.Equal(1, game.weaponManager.GetEquippedIndex());
-            Assert.False(StoreTests.Playing("Purchase Success"));
+            Assert.False(Playing("Purchase Success"));
 
             Do("press Chainsaw");
             Assert.Equal(0, Blood);

@@ -15,10 +15,6 @@ namespace ZalbeTix.Tests
             return game.sfxPlayer.GetComponents<AudioSource>().Any(s => s.clip && s.clip.name == clip && (pitch == 0f || s.pitch == pitch));
         }
 
-        static bool Playing(string clip) { return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip.name == clip); }
-
-        static bool Effect(string name) { return Object.FindObjectsOfType<ParticleSystem>().Any(e => e.isPlaying && e.name.StartsWith(name)); }
-
         static bool InPart(Component thrown) { return thrown.transform.parent && thrown.transform.parent.GetComponent<BodyPart>(); }
 
         static T[] Active<T>() where T : Component { return Object.FindObjectsOfType<T>(); }
