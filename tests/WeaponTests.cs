@@ -50,6 +50,10 @@ namespace ZalbeTix.Tests
 
             Do("press Reset_Scene_Button", "wait 0.1");
             Assert.Empty(Active<AxeThrownInstance>());
+
+            Do("down 100 250", "wait 0.2", "up", "wait 0.6");
+            Assert.True(InPart(Active<AxeThrownInstance>().Single()));
+            Assert.True(Blood > 25 && Health < 100f);
         }
 
         [Fact]
@@ -309,10 +313,14 @@ namespace ZalbeTix.Tests
         public void MissesAndReleasedWeaponsTimeOut()
         {
             Equip("Axe");
-            Do("tap 20 500", "wait 1");
+            foreach (AxeThrownInstance copy in Equipped<AxeController>().GetComponentsInChildren<AxeThrownInstance>(true))
+            {
+                copy.disableTimeout = 0.1f;
+            }
+            Do("down 20 250", "wait 0.2", "up", "wait 0.05");
             AxeThrownInstance axe = Active<AxeThrownInstance>().Single();
             Assert.False(InPart(axe));
-            Do("wait 1.1");
+            Do("wait 0.1");
             Assert.False(axe.gameObject.activeSelf);
             Assert.Equal(0, Blood);
 

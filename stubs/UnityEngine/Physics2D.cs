@@ -186,12 +186,20 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody2D body in Live<Rigidbody2D>())
+            // A body's world pose is its own: all poses are worked out first and set parents first,
+            // so a parent body's move does not carry a simulated child.
+            List<Rigidbody2D> bodies = Live<Rigidbody2D>().FindAll(b => b.Simulated);
+            bodies.Sort((a, b) => Depth(a.transform).CompareTo(Depth(b.transform)));
+            var poses = new List<(Vector3, Quaternion)>();
+            foreach (Rigidbody2D body in bodies)
             {
-                if (!body.Simulated) continue;
                 body.velocity += gravity * body.gravityScale * dt;
-                body.transform.position += (Vector3)(body.velocity * dt);
-                if (body.angularVelocity != 0f) body.transform.rotation = Quaternion.AngleAxis(body.angularVelocity * dt, Vector3.forward) * body.transform.rotation;
+                poses.Add((body.transform.position + (Vector3)(body.velocity * dt), Quaternion.AngleAxis(body.angularVelocity * dt, Vector3.forward) * body.transform.rotation));
+            }
+            for (int i = 0; i < bodies.Count; i++)
+            {
+                bodies[i].transform.position = poses[i].Item1;
+                bodies[i].transform.rotation = poses[i].Item2;
             }
             foreach (DistanceJoint2D joint in Live<DistanceJoint2D>())
             {
@@ -205,6 +213,16 @@ namespace UnityEngine
                 if (joint.connectedBody) body.velocity = joint.connectedBody.velocity;
             }
             Contacts();
+        }
+
+        static int Depth(Transform transform)
+        {
+            int depth = 0;
+            for (Transform t = transform.parent; t != null; t = t.parent)
+            {
+                depth++;
+            }
+            return depth;
         }
 
         static void Contacts()
