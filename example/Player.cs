@@ -81,10 +81,11 @@ namespace ZalbeTix.Example
             StandIn.Frame();
         }
 
-        /// <summary>A finger on the centre of the named object, through the camera that shows it; spaces in the name may be typed as '_'.</summary>
+        /// <summary>A finger on the centre of the named object (an interface one first), through the camera that shows it; spaces in the name may be typed as '_'.</summary>
         string Press(string name, float seconds)
         {
-            GameObject target = GameObject.Find(name);
+            Transform control = Array.Find(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == name && t.gameObject.layer == Scene.InterfaceLayer);
+            GameObject target = control ? control.gameObject : GameObject.Find(name);
             if (!target) return "no object named " + name;
             BoxCollider2D box = target.GetComponent<BoxCollider2D>();
             Vector3 centre = box ? target.transform.TransformPoint(box.center) : target.transform.position;
@@ -106,7 +107,7 @@ namespace ZalbeTix.Example
             s.AppendFormat(CultureInfo.InvariantCulture, "time {0:F2}s  timeScale {1:F2}  physics step {2:F3}s  screen {3}x{4}\n", Time.time, Time.timeScale, Time.fixedDeltaTime, Screen.width, Screen.height);
             s.AppendLine("title: " + (game.titleScreen.gameObject.activeSelf ? "shown, alpha " + F(game.titleScreen.titlePanel.alpha) : "hidden"));
             BloodCounter counter = game.inventory.bloodCounter;
-            s.AppendLine("blood: " + game.bloodSupply.GetCurrent() + "  counter \"" + counter.label.text + "\" drop scale " + F(counter.sprite.transform.localScale.x) + " label scale " + F(counter.label.transform.localScale.x) + (counter.label.gradientTop == Color.red ? " blinking" : ""));
+            s.AppendLine("blood: " + game.bloodSupply.GetCurrent() + "  counter \"" + counter.label.text + "\" drop scale " + F(counter.sprite.transform.localScale.x) + " label scale " + F(counter.label.transform.localScale.x) + (counter.label.gradientTop != Color.white ? " blinking" : ""));
             WeaponBehaviour weapon = game.weaponManager.GetEquipped();
             s.AppendLine("weapon: " + weapon.name + (weapon.IsActive() ? " (out)" : " (away)") + "  blood level " + weapon.bloodiedSpriteManager.GetCurrentIndex() + "  owned " + Flags(game.weaponManager.GetOwnedStatus()));
             BackgroundBehaviour background = game.backgroundManager.GetCurrent();
