@@ -29,36 +29,80 @@ namespace ZalbeTix.Example
         public string Run(string line)
         {
             string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-            if (w.Length == 0) return "";
+            if (w.Length == 0)
+            {
+                return "";
+            }
             try
             {
                 switch (w[0])
                 {
-                    case "down": Touch(Number(w[1]), Number(w[2]), TouchPhase.Began); break;
-                    case "move": Touch(Number(w[1]), Number(w[2]), TouchPhase.Moved); break;
-                    case "up": Touch(lastTouch.x, lastTouch.y, TouchPhase.Ended); break;
+                    case "down":
+                    {
+                        Touch(Number(w[1]), Number(w[2]), TouchPhase.Began);
+                        break;
+                    }
+                    case "move":
+                    {
+                        Touch(Number(w[1]), Number(w[2]), TouchPhase.Moved);
+                        break;
+                    }
+                    case "up":
+                    {
+                        Touch(lastTouch.x, lastTouch.y, TouchPhase.Ended);
+                        break;
+                    }
                     case "tap":
+                    {
                         Touch(Number(w[1]), Number(w[2]), TouchPhase.Began);
                         Touch(lastTouch.x, lastTouch.y, TouchPhase.Ended);
                         break;
-                    case "press": return Press(w[1].Replace('_', ' '), w.Length > 2 ? Number(w[2]) : 0f);
+                    }
+                    case "press":
+                    {
+                        return Press(w[1].Replace('_', ' '), w.Length > 2 ? Number(w[2]) : 0f);
+                    }
                     case "key":
+                    {
                         StandIn.PressKey(w[1] == "1" ? KeyCode.Alpha1 : KeyCode.Alpha2);
                         StandIn.Frame();
                         break;
-                    case "wait": StandIn.Wait(Number(w[1])); break;
+                    }
+                    case "wait":
+                    {
+                        StandIn.Wait(Number(w[1]));
+                        break;
+                    }
                     case "screen":
+                    {
                         Screen.SetResolution((int)Number(w[1]), (int)Number(w[2]), true);
                         StandIn.Frame();
                         break;
-                    case "pause": StandIn.SendToAll("OnApplicationPause", true); break;
-                    case "resume": StandIn.SendToAll("OnApplicationPause", false); break;
+                    }
+                    case "pause":
+                    {
+                        StandIn.SendToAll("OnApplicationPause", true);
+                        break;
+                    }
+                    case "resume":
+                    {
+                        StandIn.SendToAll("OnApplicationPause", false);
+                        break;
+                    }
                     case "quit":
+                    {
                         StandIn.SendToAll("OnApplicationQuit", null);
                         quit = true;
                         break;
-                    case "show": return Show();
-                    default: return "unknown command: " + line.Trim();
+                    }
+                    case "show":
+                    {
+                        return Show();
+                    }
+                    default:
+                    {
+                        return "unknown command: " + line.Trim();
+                    }
                 }
             }
             catch (IndexOutOfRangeException)
@@ -72,7 +116,10 @@ namespace ZalbeTix.Example
             return "";
         }
 
-        static float Number(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+        static float Number(string text)
+        {
+            return float.Parse(text, CultureInfo.InvariantCulture);
+        }
 
         void Touch(float x, float y, TouchPhase phase)
         {
@@ -86,13 +133,19 @@ namespace ZalbeTix.Example
         {
             Transform control = Array.Find(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == name && t.gameObject.layer == Scene.InterfaceLayer);
             GameObject target = control ? control.gameObject : GameObject.Find(name);
-            if (!target) return "no object named " + name;
+            if (!target)
+            {
+                return "no object named " + name;
+            }
             BoxCollider2D box = target.GetComponent<BoxCollider2D>();
             Vector3 centre = box ? target.transform.TransformPoint(box.center) : target.transform.position;
             Camera camera = target.layer == Scene.InterfaceLayer ? scene.interfaceCamera : scene.mainCamera;
             Vector3 screen = camera.WorldToScreenPoint(centre);
             Touch(screen.x, screen.y, TouchPhase.Began);
-            if (seconds > 0f) StandIn.Wait(seconds);
+            if (seconds > 0f)
+            {
+                StandIn.Wait(seconds);
+            }
             Touch(screen.x, screen.y, TouchPhase.Ended);
             return "";
         }
@@ -136,15 +189,33 @@ namespace ZalbeTix.Example
             return s.ToString();
         }
 
-        static string F(float value) { return value.ToString("0.##", CultureInfo.InvariantCulture); }
-        static string YesNo(bool value) { return value ? "yes" : "no"; }
-        static string OpenClosed(bool value) { return value ? "open" : "closed"; }
-        static string Colour(Color c) { return "(" + F(c.r) + ", " + F(c.g) + ", " + F(c.b) + ", " + F(c.a) + ")"; }
+        static string F(float value)
+        {
+            return value.ToString("0.##", CultureInfo.InvariantCulture);
+        }
+
+        static string YesNo(bool value)
+        {
+            return value ? "yes" : "no";
+        }
+
+        static string OpenClosed(bool value)
+        {
+            return value ? "open" : "closed";
+        }
+
+        static string Colour(Color c)
+        {
+            return "(" + F(c.r) + ", " + F(c.g) + ", " + F(c.b) + ", " + F(c.a) + ")";
+        }
 
         static string Flags(List<bool> flags)
         {
             var s = new StringBuilder();
-            foreach (bool flag in flags) s.Append(flag ? '1' : '0');
+            foreach (bool flag in flags)
+            {
+                s.Append(flag ? '1' : '0');
+            }
             return s.ToString();
         }
 
@@ -166,7 +237,10 @@ namespace ZalbeTix.Example
 
         string Expression()
         {
-            if (scene.expressions.deadSet[0].activeSelf) return "dead face";
+            if (scene.expressions.deadSet[0].activeSelf)
+            {
+                return "dead face";
+            }
             return scene.expressions.shockedSet[0].activeSelf ? "shocked face" : "normal face";
         }
 
@@ -175,13 +249,16 @@ namespace ZalbeTix.Example
             return (float)typeof(ZalbeTix.Character.DamageManager).GetField("healthCurrent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.damage);
         }
 
-        string Injuries()
+        public string Injuries()
         {
             int shown = 0, all = 0;
             foreach (ZalbeTix.Character.InjurySprite injury in scene.character.GetComponentsInChildren<ZalbeTix.Character.InjurySprite>(true))
             {
                 all++;
-                if (injury.Show) shown++;
+                if (injury.Show)
+                {
+                    shown++;
+                }
             }
             return shown + "/" + all;
         }
@@ -189,7 +266,10 @@ namespace ZalbeTix.Example
         public int Patches()
         {
             int shown = 0;
-            foreach (SpriteRenderer patch in scene.game.effectsManager.damageOverlay.GetComponentsInChildren<SpriteRenderer>(false)) shown++;
+            foreach (SpriteRenderer patch in scene.game.effectsManager.damageOverlay.GetComponentsInChildren<SpriteRenderer>(false))
+            {
+                shown++;
+            }
             return shown;
         }
 
@@ -201,7 +281,13 @@ namespace ZalbeTix.Example
             {
                 Vector3 p = scene.mainCamera.WorldToScreenPoint(part.transform.position);
                 string hooked = "";
-                foreach (DistanceJoint2D joint in part.GetComponents<DistanceJoint2D>()) if (joint.connectedBody && !joint.connectedBody.GetComponent<BodyPart>()) hooked = " hooked";
+                foreach (DistanceJoint2D joint in part.GetComponents<DistanceJoint2D>())
+                {
+                    if (joint.connectedBody && !joint.connectedBody.GetComponent<BodyPart>())
+                    {
+                        hooked = " hooked";
+                    }
+                }
                 parts.Add(part.name + " (" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")" + hooked);
             }
             return string.Join(" ", parts);
@@ -219,21 +305,36 @@ namespace ZalbeTix.Example
                 }
             }
             DeathSphere sphere = scene.game.weaponManager.GetEquipped() as DeathSphere;
-            if (sphere && sphere.IsActive()) thrown.Add("Death Sphere" + (sphere.transform.parent.GetComponent<BodyPart>() ? " stuck in " + sphere.transform.parent.name : ""));
+            if (sphere && sphere.IsActive())
+            {
+                thrown.Add("Death Sphere" + (sphere.transform.parent.GetComponent<BodyPart>() ? " stuck in " + sphere.transform.parent.name : ""));
+            }
             return thrown.Count == 0 ? "none" : string.Join(", ", thrown);
         }
 
         static string Sounds()
         {
             var names = new List<string>();
-            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>()) if (source.isPlaying) names.Add(source.clip.name + (source.pitch != 1f ? " pitch " + F(source.pitch) : ""));
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+            {
+                if (source.isPlaying)
+                {
+                    names.Add(source.clip.name + (source.pitch != 1f ? " pitch " + F(source.pitch) : ""));
+                }
+            }
             return names.Count == 0 ? "none" : string.Join(", ", names);
         }
 
         static string Effects()
         {
             var names = new List<string>();
-            foreach (ParticleSystem effect in UnityEngine.Object.FindObjectsOfType<ParticleSystem>()) if (effect.isPlaying) names.Add(effect.name);
+            foreach (ParticleSystem effect in UnityEngine.Object.FindObjectsOfType<ParticleSystem>())
+            {
+                if (effect.isPlaying)
+                {
+                    names.Add(effect.name);
+                }
+            }
             return names.Count == 0 ? "none" : string.Join(", ", names);
         }
 

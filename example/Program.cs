@@ -16,9 +16,15 @@ namespace ZalbeTix.Example
             while (!player.quit && (line = Console.ReadLine()) != null)
             {
                 string output = player.Run(line);
-                if (output.Length > 0) Console.WriteLine(output);
+                if (output.Length > 0)
+                {
+                    Console.WriteLine(output);
+                }
             }
-            if (!player.quit) player.Run("quit");
+            if (!player.quit)
+            {
+                player.Run("quit");
+            }
         }
     }
 }

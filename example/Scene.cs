@@ -75,7 +75,10 @@ namespace ZalbeTix.Example
             var go = new GameObject(name);
             go.transform.parent = parent;
             go.transform.localPosition = new Vector3(x, y, z);
-            if (parent) go.layer = parent.gameObject.layer;
+            if (parent)
+            {
+                go.layer = parent.gameObject.layer;
+            }
             return go;
         }
 
@@ -94,7 +97,10 @@ namespace ZalbeTix.Example
         Sprite[] Arts(string name, int count)
         {
             var sprites = new Sprite[count];
-            for (int i = 0; i < count; i++) sprites[i] = Art(name + " " + i);
+            for (int i = 0; i < count; i++)
+            {
+                sprites[i] = Art(name + " " + i);
+            }
             return sprites;
         }
 
@@ -161,7 +167,10 @@ namespace ZalbeTix.Example
         static AnimationCurve Curve(params float[] pairs)
         {
             var keys = new Keyframe[pairs.Length / 2];
-            for (int i = 0; i < keys.Length; i++) keys[i] = new Keyframe(pairs[i * 2], pairs[i * 2 + 1]);
+            for (int i = 0; i < keys.Length; i++)
+            {
+                keys[i] = new Keyframe(pairs[i * 2], pairs[i * 2 + 1]);
+            }
             return new AnimationCurve(keys);
         }
 
@@ -205,7 +214,10 @@ namespace ZalbeTix.Example
         {
             GameObject go = UIObj(name, parent, x, y, -1f);
             Box(go, width, height);
-            if (target != null) Add<UIButton>(go).onClick.Add(new EventDelegate(target, method));
+            if (target != null)
+            {
+                Add<UIButton>(go).onClick.Add(new EventDelegate(target, method));
+            }
             return go;
         }
 

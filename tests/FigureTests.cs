@@ -1,4 +1,4 @@
-using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 using ZalbeTix.Character;
@@ -19,7 +19,7 @@ namespace ZalbeTix.Tests
             Do("up", "wait 0.5");
             Assert.True(Health < afterSlash);
             float health = Health / scene.damage.healthMax;
-            Assert.Equal(Mathf.FloorToInt((1f - health) * scene.damage.shownInjuriesSoftMax), ShownInjuries());
+            Assert.StartsWith(Mathf.FloorToInt((1f - health) * scene.damage.shownInjuriesSoftMax) + "/", player.Injuries());
             Assert.Equal(20 - Mathf.FloorToInt(20f * health), player.Patches());
             Do("wait 1");
             Assert.True(scene.expressions.normalSet[0].activeSelf);
@@ -44,13 +44,16 @@ namespace ZalbeTix.Tests
                 Drop(300);
                 int blood = Blood;
                 float health = Health;
-                for (int frame = 0; frame < 120 && Blood == blood; frame++) Do("wait 0.016");
+                for (int frame = 0; frame < 120 && Blood == blood; frame++)
+                {
+                    Do("wait 0.016");
+                }
                 Assert.True(Playing("Impact"));
                 Assert.True(Effect("Small Splat"));
                 Do("wait 0.5");
                 Assert.Equal(blood + scene.damage.bloodEarnedOnImpact, Blood);
                 Assert.Equal(health - scene.damage.damageOnImpact, Health);
-                Do(FormattableString.Invariant($"wait {scene.damage.impactCooldown}"));
+                Do("wait " + scene.damage.impactCooldown.ToString(CultureInfo.InvariantCulture));
             }
         }
 
@@ -73,7 +76,7 @@ namespace ZalbeTix.Tests
             Do("wait 1");
             Assert.Equal(blood, Blood);
 
-            Do(FormattableString.Invariant($"wait {scene.damage.impactCooldown}"));
+            Do("wait " + scene.damage.impactCooldown.ToString(CultureInfo.InvariantCulture));
             Drop(40);
             blood = Blood;
             float health = Health;
@@ -132,14 +135,14 @@ namespace ZalbeTix.Tests
             Drop(300);
             Do("wait 0.2");
             Assert.NotEqual(pose, Pose());
-            Assert.True(ShownInjuries() > 0);
+            Assert.False(player.Injuries().StartsWith("0/"));
             AxeThrownInstance[] thrown = UnityEngine.Object.FindObjectsOfType<AxeThrownInstance>();
             Assert.Contains(thrown, axe => axe.gameObject.activeSelf);
             Do("press Reset_Scene_Button");
             Assert.True(game.colorOverlay.GetComponent<SpriteRenderer>().color.a > 0f);
             Assert.Equal(pose, Pose());
             Assert.Equal(scene.damage.healthMax, Health);
-            Assert.Equal(0, ShownInjuries());
+            Assert.StartsWith("0/", player.Injuries());
             Assert.Equal(0, player.Patches());
             Assert.True(scene.expressions.normalSet[0].activeSelf);
             Assert.DoesNotContain(thrown, axe => axe.gameObject.activeSelf);
@@ -170,13 +173,6 @@ namespace ZalbeTix.Tests
         {
             CharacterManager c = scene.character;
             return new[] { c.head.transform.position, c.body.transform.position, c.armLeft.transform.position, c.armRight.transform.position, c.legLeft.transform.position, c.legRight.transform.position };
-        }
-
-        int ShownInjuries()
-        {
-            int shown = 0;
-            foreach (InjurySprite injury in scene.character.GetComponentsInChildren<InjurySprite>(true)) if (injury.Show) shown++;
-            return shown;
         }
     }
 }

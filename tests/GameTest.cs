@@ -14,24 +14,51 @@ namespace ZalbeTix.Tests
     {
         protected readonly Player player;
 
-        protected GameTest() : this(null) { }
+        protected GameTest() : this(null)
+        {
+        }
 
         protected GameTest(string saveFileText)
         {
             SaveData.savePath = Path.Combine(Path.GetTempPath(), "zalbetix-" + Guid.NewGuid().ToString("N") + ".dat");
-            if (saveFileText != null) File.WriteAllText(SaveData.savePath, saveFileText);
+            if (saveFileText != null)
+            {
+                File.WriteAllText(SaveData.savePath, saveFileText);
+            }
             player = new Player();
         }
 
-        protected Scene scene { get { return player.scene; } }
-        protected GameManager game { get { return player.scene.game; } }
-        protected int Blood { get { return game.bloodSupply.GetCurrent(); } }
-        protected float Health { get { return player.Health(); } }
-        protected string SaveFile { get { return File.ReadAllText(SaveData.savePath); } }
+        protected Scene scene
+        {
+            get { return player.scene; }
+        }
+
+        protected GameManager game
+        {
+            get { return player.scene.game; }
+        }
+
+        protected int Blood
+        {
+            get { return game.bloodSupply.GetCurrent(); }
+        }
+
+        protected float Health
+        {
+            get { return player.Health(); }
+        }
+
+        protected string SaveFile
+        {
+            get { return File.ReadAllText(SaveData.savePath); }
+        }
 
         protected void Do(params string[] commands)
         {
-            foreach (string command in commands) Assert.Equal("", player.Run(command));
+            foreach (string command in commands)
+            {
+                Assert.Equal("", player.Run(command));
+            }
         }
 
         /// <summary>The screen point of a world position, as the player's commands take it.</summary>

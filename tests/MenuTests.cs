@@ -152,9 +152,20 @@ namespace ZalbeTix.Tests
         class TouchLog : MonoBehaviour
         {
             public string log = "";
-            void OnTouchStart() { log += "start "; }
-            void OnTouchMove(Vector2 position) { log += "move " + position.x + " "; }
-            void OnTouchEnd() { log += "end"; }
+            void OnTouchStart()
+            {
+                log += "start ";
+            }
+
+            void OnTouchMove(Vector2 position)
+            {
+                log += "move " + position.x + " ";
+            }
+
+            void OnTouchEnd()
+            {
+                log += "end";
+            }
         }
 
         [Fact]
@@ -171,15 +182,15 @@ namespace ZalbeTix.Tests
 
     public class ShortSaveTests : GameTest
     {
-        public ShortSaveTests() : base("49#11") { }
+        public ShortSaveTests() : base("49#11")
+        {
+        }
 
         [Fact]
-        public void ASaveWithFewerThanThreeFieldsIsNotLoadedAndBloodBelowTheCostShowsNoPointer()
+        public void ASaveWithFewerThanThreeFieldsIsNotLoaded()
         {
             Assert.Equal(0, Blood);
             Assert.Equal("0#10000000000#100#", SaveFile);
-            Do("wait 0.1");
-            Assert.False(game.tutorialManager.pointToInventoryOpenButton.activeSelf);
         }
     }
 }

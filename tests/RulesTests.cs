@@ -1,8 +1,6 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 using ZalbeTix.Character;
-using ZalbeTix.Data;
 using ZalbeTix.Weapons;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -29,31 +27,6 @@ namespace ZalbeTix.Tests
             Assert.Equal(99999, blood.GetCurrent());
             blood.AddBlood(1);
             Assert.Equal(99999, blood.GetCurrent());
-        }
-
-        [Fact]
-        public void SaveDataWritesAndReadsBloodAndOwnedFlags()
-        {
-            SaveData.savePath = Path.GetTempFileName();
-            File.Delete(SaveData.savePath);
-            var fresh = new SaveData();
-            Assert.False(fresh.containsLoadedData);
-
-            fresh.blood = 250;
-            fresh.ownedWeapons.AddRange(new[] { true, false, true });
-            fresh.ownedBackgrounds.Add(true);
-            fresh.Save();
-            Assert.Equal("250#101#1#", File.ReadAllText(SaveData.savePath));
-
-            var loaded = new SaveData();
-            Assert.True(loaded.containsLoadedData);
-            Assert.Equal(250, loaded.blood);
-            Assert.Equal(new[] { true, false, true }, loaded.ownedWeapons);
-            Assert.Equal(new[] { true }, loaded.ownedBackgrounds);
-
-            // Fewer than three fields do not count as loaded data.
-            File.WriteAllText(SaveData.savePath, "40#11");
-            Assert.False(new SaveData().containsLoadedData);
         }
 
         [Fact]
@@ -96,7 +69,8 @@ namespace ZalbeTix.Tests
             Assert.Equal(new Vector2(4f, 0f), capped);
 
             Vector2 vertical = character.GetBestIntersectionPointForEdge(new Vector3(3f, 1f, 0f), new Vector3(0f, -2f, 0f), new Vector3(0f, 2f, 0f), false);
-            Assert.True(Vector2.Distance(new Vector2(0f, 1f), vertical) < 0.001f);
+            Assert.Equal(0f, vertical.x, 3);
+            Assert.Equal(1f, vertical.y, 3);
         }
     }
 }

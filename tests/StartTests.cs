@@ -21,7 +21,9 @@ namespace ZalbeTix.Tests
 
     public class LoadedStartTests : GameTest
     {
-        public LoadedStartTests() : base("320#11000000000#101#") { }
+        public LoadedStartTests() : base("320#11000000000#101#")
+        {
+        }
 
         [Fact]
         public void StartLoadsAnExistingSave()

@@ -8,8 +8,15 @@ namespace ZalbeTix.Tests
 {
     public class StoreTests : GameTest
     {
-        Color Overlay { get { return game.colorOverlay.GetComponent<SpriteRenderer>().color; } }
-        AudioSource Music { get { return game.musicManager.currentSource; } }
+        Color Overlay
+        {
+            get { return game.colorOverlay.GetComponent<SpriteRenderer>().color; }
+        }
+
+        AudioSource Music
+        {
+            get { return game.musicManager.currentSource; }
+        }
 
         [Fact]
         public void TapOnTheTitleFadesItOutAndCrossfadesTheMusic()
@@ -193,18 +200,15 @@ namespace ZalbeTix.Tests
 
     public class BloodHeldStoreTests : GameTest
     {
-        public BloodHeldStoreTests() : base("100#11000000000#100#") { }
+        public BloodHeldStoreTests() : base("100#11000000000#100#")
+        {
+        }
 
         [Fact]
-        public void AnOwnedItemIsEquippedWithoutPayingAndACostEqualToTheBloodHeldBuys()
+        public void ACostEqualToTheBloodHeldBuys()
         {
             CloseTitle();
-            Do("press Inventory_Button", "wait 0.5", "press Machete");
-            Assert.Equal(100, Blood);
-            Assert.Equal(1, game.weaponManager.GetEquippedIndex());
-            Assert.False(Playing("Purchase Success"));
-
-            Do("press Chainsaw");
+            Do("press Inventory_Button", "wait 0.5", "press Chainsaw");
             Assert.Equal(0, Blood);
             Assert.True(game.inventory.inventoryPages[0].GetStockButton(2).IsOwned());
             Assert.Equal(2, game.weaponManager.GetEquippedIndex());

@@ -7,7 +7,10 @@ namespace ZalbeTix.Tests
 {
     public class WeaponTests : GameTest
     {
-        T Equipped<T>() where T : WeaponBehaviour { return (T)game.weaponManager.GetEquipped(); }
+        T Equipped<T>() where T : WeaponBehaviour
+        {
+            return (T)game.weaponManager.GetEquipped();
+        }
 
         /// <summary>A sound that one of SFXPlayer's ten pooled sources played (a source keeps its last clip and pitch).</summary>
         bool Sfx(string clip, float pitch = 0f)
@@ -15,14 +18,23 @@ namespace ZalbeTix.Tests
             return game.sfxPlayer.GetComponents<AudioSource>().Any(s => s.clip && s.clip.name == clip && (pitch == 0f || s.pitch == pitch));
         }
 
-        static bool InPart(Component thrown) { return thrown.transform.parent && thrown.transform.parent.GetComponent<BodyPart>(); }
+        static bool InPart(Component thrown)
+        {
+            return thrown.transform.parent && thrown.transform.parent.GetComponent<BodyPart>();
+        }
 
-        static T[] Active<T>() where T : Component { return Object.FindObjectsOfType<T>(); }
+        static T[] Active<T>() where T : Component
+        {
+            return Object.FindObjectsOfType<T>();
+        }
 
         /// <summary>The finger moves along y = 250 in steps of the given pixels, one frame each.</summary>
         void Sweep(int fromX, int toX, int step)
         {
-            for (int x = fromX; x != toX; x += fromX < toX ? step : -step) Do("move " + x + " 250");
+            for (int x = fromX; x != toX; x += fromX < toX ? step : -step)
+            {
+                Do("move " + x + " 250");
+            }
             Do("move " + toX + " 250");
         }
 
@@ -293,7 +305,10 @@ namespace ZalbeTix.Tests
             Equip("Axe");
             Do("tap 500 250", "wait 0.5");
             AxeThrownInstance axe = Active<AxeThrownInstance>().Single();
-            for (int i = 0; i < 5; i++) Do("tap 500 250", "wait 0.5");
+            for (int i = 0; i < 5; i++)
+            {
+                Do("tap 500 250", "wait 0.5");
+            }
             Assert.Equal(6, Active<AxeThrownInstance>().Count(InPart));
             Do("tap 500 250");
             Assert.False(axe.rigidbody2D.isKinematic);
@@ -302,7 +317,10 @@ namespace ZalbeTix.Tests
             EquipAgain("Wooden Stake");
             Do("tap 500 250", "wait 0.5");
             WoodenStakeInstance stake = Active<WoodenStakeInstance>().Single();
-            for (int i = 0; i < 9; i++) Do("tap 500 250", "wait 0.5");
+            for (int i = 0; i < 9; i++)
+            {
+                Do("tap 500 250", "wait 0.5");
+            }
             Assert.Equal(10, Active<WoodenStakeInstance>().Count(InPart));
             Do("down 500 250");
             Assert.False(InPart(stake));

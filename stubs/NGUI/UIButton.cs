@@ -26,7 +26,10 @@ public class UIButton : MonoBehaviour
 
     void OnClick()
     {
-        foreach (EventDelegate d in onClick.ToArray()) d.Execute();
+        foreach (EventDelegate d in onClick.ToArray())
+        {
+            d.Execute();
+        }
     }
 }
 
@@ -37,7 +40,10 @@ public class UIScrollView : MonoBehaviour
 
     void Record()
     {
-        if (!recorded) firstLocalPosition = transform.localPosition;
+        if (!recorded)
+        {
+            firstLocalPosition = transform.localPosition;
+        }
         recorded = true;
     }
 
@@ -61,6 +67,9 @@ public class UIDragScrollView : MonoBehaviour
 
     void OnDrag(Vector2 delta)
     {
-        if (scrollView) scrollView.MoveBy(delta.x);
+        if (scrollView)
+        {
+            scrollView.MoveBy(delta.x);
+        }
     }
 }

@@ -24,7 +24,10 @@ public class UICamera : MonoBehaviour
         {
             pressed = hoveredObject;
             totalDelta = Vector2.zero;
-            if (pressed) pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            if (pressed)
+            {
+                pressed.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            }
         }
         else if (touch.phase == TouchPhase.Moved && pressed)
         {
@@ -36,7 +39,10 @@ public class UICamera : MonoBehaviour
             GameObject released = pressed;
             pressed = null;
             released.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-            if (released == hoveredObject && totalDelta.magnitude <= touchClickThreshold) released.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+            if (released == hoveredObject && totalDelta.magnitude <= touchClickThreshold)
+            {
+                released.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
 }

@@ -22,13 +22,21 @@ public class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (!playing) return;
+        if (!playing)
+        {
+            return;
+        }
         float factor = duration > 0f ? Mathf.Clamp01((Time.unscaledTime - startTime) / duration) : 1f;
         Sample(factor);
-        if (factor >= 1f) playing = false;
+        if (factor >= 1f)
+        {
+            playing = false;
+        }
     }
 
-    protected virtual void Sample(float factor) { }
+    protected virtual void Sample(float factor)
+    {
+    }
 }
 
 public class TweenScale : UITweener

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AnimationCurve: plain value type for running the game scripts without the engine.
+// Stand-in for Unity's UnityEngine.AnimationCurve: a class of keys evaluated by linear interpolation, with the Keyframe value type, for running the game scripts without the engine.
 using System;
 
 namespace UnityEngine
@@ -28,10 +28,19 @@ namespace UnityEngine
 
         public float Evaluate(float time)
         {
-            if (m_keys.Length == 0) return 0f;
-            if (time <= m_keys[0].time) return m_keys[0].value;
+            if (m_keys.Length == 0)
+            {
+                return 0f;
+            }
+            if (time <= m_keys[0].time)
+            {
+                return m_keys[0].value;
+            }
             Keyframe last = m_keys[m_keys.Length - 1];
-            if (time >= last.time) return last.value;
+            if (time >= last.time)
+            {
+                return last.value;
+            }
             for (int i = 1; i < m_keys.Length; i++)
             {
                 Keyframe a = m_keys[i - 1];
@@ -39,7 +48,10 @@ namespace UnityEngine
                 if (time <= b.time)
                 {
                     float span = b.time - a.time;
-                    if (span <= 0f) return b.value;
+                    if (span <= 0f)
+                    {
+                        return b.value;
+                    }
                     return a.value + (b.value - a.value) * ((time - a.time) / span);
                 }
             }

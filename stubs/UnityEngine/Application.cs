@@ -19,12 +19,20 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) { Console.WriteLine(message); }
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
 
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
+        public static void LogError(object message)
+        {
+            Console.Error.WriteLine(message);
+        }
 
         // There is no scene view to draw into here.
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color)
+        {
+        }
     }
 
     public static class AudioListener

@@ -12,13 +12,19 @@ namespace UnityEngine
             {
                 foreach (Component c in StandIn.components)
                 {
-                    if (c is Camera cam && cam.enabled && !cam.destroyed && cam.tag == "MainCamera" && cam.gameObject.activeInHierarchy) return cam;
+                    if (c is Camera cam && cam.enabled && !cam.destroyed && cam.tag == "MainCamera" && cam.gameObject.activeInHierarchy)
+                    {
+                        return cam;
+                    }
                 }
                 return null;
             }
         }
 
-        float Aspect { get { return (Screen.width * rect.width) / (Screen.height * rect.height); } }
+        float Aspect
+        {
+            get { return (Screen.width * rect.width) / (Screen.height * rect.height); }
+        }
 
         public Vector3 ScreenToWorldPoint(Vector3 screen)
         {

@@ -28,16 +28,41 @@ namespace UnityEngine
             this.a = 1f;
         }
 
-        public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-        public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
-        public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
+        public static Color white
+        {
+            get { return new Color(1f, 1f, 1f, 1f); }
+        }
+
+        public static Color black
+        {
+            get { return new Color(0f, 0f, 0f, 1f); }
+        }
+
+        public static Color red
+        {
+            get { return new Color(1f, 0f, 0f, 1f); }
+        }
+
+        public static Color green
+        {
+            get { return new Color(0f, 1f, 0f, 1f); }
+        }
+
+        public static Color clear
+        {
+            get { return new Color(0f, 0f, 0f, 0f); }
+        }
 
         public static Color Lerp(Color a, Color b, float t)
         {
-            if (t < 0f) t = 0f;
-            if (t > 1f) t = 1f;
+            if (t < 0f)
+            {
+                t = 0f;
+            }
+            if (t > 1f)
+            {
+                t = 1f;
+            }
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
@@ -53,7 +78,10 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (!(other is Color)) return false;
+            if (!(other is Color))
+            {
+                return false;
+            }
             Color c = (Color)other;
             return r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
         }

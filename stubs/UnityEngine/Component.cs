@@ -8,10 +8,26 @@ namespace UnityEngine
     {
         [NonSerialized] internal GameObject owner;
 
-        public GameObject gameObject { get { return owner; } }
-        public Transform transform { get { return owner.transform; } }
-        public override string name { get { return owner.name; } set { owner.name = value; } }
-        public string tag { get { return owner.tag; } }
+        public GameObject gameObject
+        {
+            get { return owner; }
+        }
+
+        public Transform transform
+        {
+            get { return owner.transform; }
+        }
+
+        public override string name
+        {
+            get { return owner.name; }
+            set { owner.name = value; }
+        }
+
+        public string tag
+        {
+            get { return owner.tag; }
+        }
 
         public Rigidbody2D rigidbody2D
         {
@@ -20,17 +36,34 @@ namespace UnityEngine
                 for (Transform t = transform; t != null; t = t.parentField)
                 {
                     Rigidbody2D body = t.gameObject.GetComponent<Rigidbody2D>();
-                    if (body) return body;
+                    if (body)
+                    {
+                        return body;
+                    }
                 }
                 return null;
             }
         }
 
-        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Camera camera
+        {
+            get { return GetComponent<Camera>(); }
+        }
 
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponent<T>()
+        {
+            return owner.GetComponent<T>();
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return owner.GetComponents<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            return owner.GetComponentsInChildren<T>(includeInactive);
+        }
     }
 
     public class Behaviour : Component
@@ -38,12 +71,17 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class YieldInstruction { }
+    public class YieldInstruction
+    {
+    }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -61,7 +99,10 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken;
         [NonSerialized] internal bool started;
 
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName)
+        {
+            return StartCoroutine(methodName, null);
+        }
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -79,12 +120,24 @@ namespace UnityEngine
 
         public void StopCoroutine(string methodName)
         {
-            foreach (Coroutine c in StandIn.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true;
+            foreach (Coroutine c in StandIn.coroutines)
+            {
+                if (c.owner == this && c.methodName == methodName)
+                {
+                    c.done = true;
+                }
+            }
         }
 
         public void StopAllCoroutines()
         {
-            foreach (Coroutine c in StandIn.coroutines) if (c.owner == this) c.done = true;
+            foreach (Coroutine c in StandIn.coroutines)
+            {
+                if (c.owner == this)
+                {
+                    c.done = true;
+                }
+            }
         }
 
         public void Invoke(string methodName, float time)

@@ -20,22 +20,38 @@ namespace UnityEngine
             Attach(new Transform());
         }
 
-        public override string name { get { return objectName; } set { objectName = value; } }
+        public override string name
+        {
+            get { return objectName; }
+            set { objectName = value; }
+        }
 
-        public Transform transform { get { return (Transform)components[0]; } }
+        public Transform transform
+        {
+            get { return (Transform)components[0]; }
+        }
 
-        public bool activeSelf { get { return activeSelfField; } }
+        public bool activeSelf
+        {
+            get { return activeSelfField; }
+        }
 
         public bool activeInHierarchy
         {
             get { return activeSelfField && !destroyed && (transform.parentField == null || transform.parentField.gameObject.activeInHierarchy); }
         }
 
-        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public ParticleSystem particleSystem
+        {
+            get { return GetComponent<ParticleSystem>(); }
+        }
 
         public void SetActive(bool value)
         {
-            if (activeSelfField == value) return;
+            if (activeSelfField == value)
+            {
+                return;
+            }
             bool was = activeInHierarchy;
             activeSelfField = value;
             StandIn.OnHierarchyChange(this, was);
@@ -48,26 +64,44 @@ namespace UnityEngine
             StandIn.components.Add(component);
         }
 
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+        public T AddComponent<T>() where T : Component
+        {
+            return (T)AddComponent(typeof(T));
+        }
 
         public Component AddComponent(Type type)
         {
             var component = (Component)Activator.CreateInstance(type, true);
             Attach(component);
-            if (activeInHierarchy && component is MonoBehaviour behaviour) StandIn.Awake(behaviour);
+            if (activeInHierarchy && component is MonoBehaviour behaviour)
+            {
+                StandIn.Awake(behaviour);
+            }
             return component;
         }
 
         public T GetComponent<T>()
         {
-            foreach (Component c in components) if (c is T found && !c.destroyed) return found;
+            foreach (Component c in components)
+            {
+                if (c is T found && !c.destroyed)
+                {
+                    return found;
+                }
+            }
             return default(T);
         }
 
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
-            foreach (Component c in components) if (c is T found && !c.destroyed) list.Add(found);
+            foreach (Component c in components)
+            {
+                if (c is T found && !c.destroyed)
+                {
+                    list.Add(found);
+                }
+            }
             return list.ToArray();
         }
 
@@ -80,19 +114,31 @@ namespace UnityEngine
 
         void Collect<T>(List<T> list, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return;
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return;
+            }
             list.AddRange(GetComponents<T>());
-            foreach (Transform child in transform.children) child.gameObject.Collect(list, includeInactive);
+            foreach (Transform child in transform.children)
+            {
+                child.gameObject.Collect(list, includeInactive);
+            }
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName, SendMessageOptions options)
+        {
+            SendMessage(methodName, null, options);
+        }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour && !c.destroyed) received |= StandIn.Call(c, methodName, value);
+                if (c is MonoBehaviour && !c.destroyed)
+                {
+                    received |= StandIn.Call(c, methodName, value);
+                }
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
             {
@@ -102,7 +148,13 @@ namespace UnityEngine
 
         public static GameObject Find(string name)
         {
-            foreach (GameObject go in StandIn.gameObjects) if (go.name == name && go.activeInHierarchy) return go;
+            foreach (GameObject go in StandIn.gameObjects)
+            {
+                if (go.name == name && go.activeInHierarchy)
+                {
+                    return go;
+                }
+            }
             return null;
         }
     }

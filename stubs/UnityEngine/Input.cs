@@ -16,11 +16,20 @@ namespace UnityEngine
         internal static List<Touch> touchList = new List<Touch>();
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
-        public static int touchCount { get { return touchList.Count; } }
+        public static int touchCount
+        {
+            get { return touchList.Count; }
+        }
 
-        public static Touch GetTouch(int index) { return touchList[index]; }
+        public static Touch GetTouch(int index)
+        {
+            return touchList[index];
+        }
 
-        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return keysDown.Contains(key);
+        }
     }
 
     public static class Screen

@@ -1,27 +1,58 @@
-// Stand-in for Unity's UnityEngine.Mathf: plain value type for running the game scripts without the engine.
+// Stand-in for Unity's UnityEngine.Mathf: a static class of float and int math functions for running the game scripts without the engine.
 using System;
 
 namespace UnityEngine
 {
     public static class Mathf
     {
-        public static float Abs(float f) { return Math.Abs(f); }
-        public static float Min(float a, float b) { return a < b ? a : b; }
-        public static int Min(int a, int b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
+        public static float Abs(float f)
+        {
+            return Math.Abs(f);
+        }
+
+        public static float Min(float a, float b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static int Min(int a, int b)
+        {
+            return a < b ? a : b;
+        }
+
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
+        public static int Max(int a, int b)
+        {
+            return a > b ? a : b;
+        }
 
         public static float Clamp(float value, float min, float max)
         {
-            if (value < min) return min;
-            if (value > max) return max;
+            if (value < min)
+            {
+                return min;
+            }
+            if (value > max)
+            {
+                return max;
+            }
             return value;
         }
 
         public static int Clamp(int value, int min, int max)
         {
-            if (value < min) return min;
-            if (value > max) return max;
+            if (value < min)
+            {
+                return min;
+            }
+            if (value > max)
+            {
+                return max;
+            }
             return value;
         }
 
@@ -35,7 +66,14 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f); }
+        public static int FloorToInt(float f)
+        {
+            return (int)Math.Floor(f);
+        }
+
+        public static int RoundToInt(float f)
+        {
+            return (int)Math.Round(f);
+        }
     }
 }

@@ -29,7 +29,10 @@ namespace UnityEngine
             startTime = Time.unscaledTime;
         }
 
-        public void Stop() { playing = false; }
+        public void Stop()
+        {
+            playing = false;
+        }
 
         public bool isPlaying
         {
@@ -42,7 +45,6 @@ namespace UnityEngine
         public float duration = 1f;
         public bool loop;
         public bool enableEmission = true;
-        internal int particleCount;
         [System.NonSerialized] private bool playing;
         [System.NonSerialized] private float startTime;
 
@@ -50,19 +52,29 @@ namespace UnityEngine
         {
             playing = true;
             startTime = Time.time;
-            if (enableEmission) particleCount = 1;
         }
 
-        public void Stop() { playing = false; }
+        public void Stop()
+        {
+            playing = false;
+        }
 
-        public void Clear() { particleCount = 0; }
+        public void Clear()
+        {
+            // No particles are simulated here, so there are none to remove.
+        }
 
-        public bool isPlaying { get { return playing && (loop || Time.time - startTime < duration); } }
+        public bool isPlaying
+        {
+            get { return playing && (loop || Time.time - startTime < duration); }
+        }
     }
 
     public class Texture2D : Object
     {
-        public Texture2D(int width, int height) { }
+        public Texture2D(int width, int height)
+        {
+        }
     }
 
     public class Sprite : Object

@@ -13,33 +13,63 @@ namespace UnityEngine
 
         public virtual string name { get; set; }
 
-        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+        static bool IsNull(Object o)
+        {
+            return ReferenceEquals(o, null) || o.destroyed;
+        }
 
-        public static implicit operator bool(Object o) { return !IsNull(o); }
+        public static implicit operator bool(Object o)
+        {
+            return !IsNull(o);
+        }
 
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn) return an && bn;
+            if (an || bn)
+            {
+                return an && bn;
+            }
             return ReferenceEquals(a, b);
         }
 
-        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static bool operator !=(Object a, Object b)
+        {
+            return !(a == b);
+        }
 
-        public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+        public override bool Equals(object other)
+        {
+            return other is Object o ? this == o : other == null && IsNull(this);
+        }
 
-        public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
+        public override int GetHashCode()
+        {
+            return RuntimeHelpers.GetHashCode(this);
+        }
 
-        public override string ToString() { return name; }
+        public override string ToString()
+        {
+            return name;
+        }
 
         public static T[] FindObjectsOfType<T>() where T : Component
         {
             var found = new List<T>();
-            foreach (Component c in StandIn.components) if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy) found.Add(t);
+            foreach (Component c in StandIn.components)
+            {
+                if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy)
+                {
+                    found.Add(t);
+                }
+            }
             return found.ToArray();
         }
 
-        public static void Destroy(Object obj) { StandIn.destroyQueue.Add(obj); }
+        public static void Destroy(Object obj)
+        {
+            StandIn.destroyQueue.Add(obj);
+        }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -48,12 +78,18 @@ namespace UnityEngine
             GameObject copy = CloneTree(source, map);
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
             {
-                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, pair.Value, map, typeof(Component));
+                if (pair.Key is Component c && !(c is Transform))
+                {
+                    CopyFields(c, pair.Value, map, typeof(Component));
+                }
             }
             copy.name = source.name + "(Clone)";
             copy.transform.localPosition = position;
             copy.transform.localRotation = rotation;
-            if (copy.activeInHierarchy) StandIn.OnBecameActive(copy);
+            if (copy.activeInHierarchy)
+            {
+                StandIn.OnBecameActive(copy);
+            }
             return copy;
         }
 
@@ -71,7 +107,10 @@ namespace UnityEngine
             ct.localScale = st.localScale;
             foreach (Component c in source.components)
             {
-                if (c is Transform) continue;
+                if (c is Transform)
+                {
+                    continue;
+                }
                 var clone = (Component)RuntimeHelpers.GetUninitializedObject(c.GetType());
                 copy.Attach(clone);
                 map[c] = clone;
@@ -91,7 +130,10 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false))
+                    {
+                        continue;
+                    }
                     f.SetValue(target, CopyValue(f.GetValue(source), map));
                 }
             }
@@ -99,20 +141,35 @@ namespace UnityEngine
 
         static object CopyValue(object value, Dictionary<object, object> map)
         {
-            if (value == null) return null;
-            if (value is Object o) return map.TryGetValue(o, out object mapped) ? mapped : o;
+            if (value == null)
+            {
+                return null;
+            }
+            if (value is Object o)
+            {
+                return map.TryGetValue(o, out object mapped) ? mapped : o;
+            }
             Type t = value.GetType();
-            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType) return value;
+            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType)
+            {
+                return value;
+            }
             if (value is Array array)
             {
                 Array copy = Array.CreateInstance(t.GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) copy.SetValue(CopyValue(array.GetValue(i), map), i);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    copy.SetValue(CopyValue(array.GetValue(i), map), i);
+                }
                 return copy;
             }
             if (value is IList list && t.IsGenericType)
             {
                 var copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in list) copy.Add(CopyValue(item, map));
+                foreach (object item in list)
+                {
+                    copy.Add(CopyValue(item, map));
+                }
                 return copy;
             }
             if (t.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
@@ -126,11 +183,23 @@ namespace UnityEngine
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    public class RequireComponent : Attribute
+    {
+        public RequireComponent(Type type)
+        {
+        }
+    }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    public class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
+    }
 
     [AttributeUsage(AttributeTargets.Class)]
-    public class ExecuteInEditMode : Attribute { }
+    public class ExecuteInEditMode : Attribute
+    {
+    }
 }

@@ -13,9 +13,15 @@ namespace UnityEngine
         public float gravityScale = 1f;
         public float mass = 1f;
 
-        internal bool Simulated { get { return !destroyed && !isKinematic && gameObject.activeInHierarchy; } }
+        internal bool Simulated
+        {
+            get { return !destroyed && !isKinematic && gameObject.activeInHierarchy; }
+        }
 
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
+        public void AddForce(Vector2 force)
+        {
+            AddForce(force, ForceMode2D.Force);
+        }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -26,15 +32,31 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Rigidbody2D attachedRigidbody { get { return rigidbody2D; } }
+        public Rigidbody2D attachedRigidbody
+        {
+            get { return rigidbody2D; }
+        }
 
-        internal bool Live { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
+        internal bool Live
+        {
+            get { return enabled && !destroyed && gameObject.activeInHierarchy; }
+        }
 
-        internal virtual bool Contains(Vector2 point) { return false; }
+        internal virtual bool Contains(Vector2 point)
+        {
+            return false;
+        }
 
-        internal virtual bool Crosses(Vector2 start, Vector2 end, out float fraction) { fraction = 0f; return false; }
+        internal virtual bool Crosses(Vector2 start, Vector2 end, out float fraction)
+        {
+            fraction = 0f;
+            return false;
+        }
 
-        internal virtual Rect Bounds { get { return new Rect(transform.position.x, transform.position.y, 0f, 0f); } }
+        internal virtual Rect Bounds
+        {
+            get { return new Rect(transform.position.x, transform.position.y, 0f, 0f); }
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -65,13 +87,19 @@ namespace UnityEngine
                 float origin = axis == 0 ? a.x : a.y, dir = axis == 0 ? d.x : d.y, half = (axis == 0 ? size.x : size.y) / 2f;
                 if (Mathf.Abs(dir) < 1e-7f)
                 {
-                    if (Mathf.Abs(origin) > half) return false;
+                    if (Mathf.Abs(origin) > half)
+                    {
+                        return false;
+                    }
                     continue;
                 }
                 float t1 = (-half - origin) / dir, t2 = (half - origin) / dir;
                 enter = Mathf.Max(enter, Mathf.Min(t1, t2));
                 exit = Mathf.Min(exit, Mathf.Max(t1, t2));
-                if (enter > exit) return false;
+                if (enter > exit)
+                {
+                    return false;
+                }
             }
             fraction = enter;
             return true;
@@ -86,8 +114,10 @@ namespace UnityEngine
                 {
                     var corner = new Vector3(center.x + size.x / 2f * (i % 2 == 0 ? -1 : 1), center.y + size.y / 2f * (i < 2 ? -1 : 1), 0f);
                     Vector3 w = transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, corner);
-                    minX = Mathf.Min(minX, w.x); maxX = Mathf.Max(maxX, w.x);
-                    minY = Mathf.Min(minY, w.y); maxY = Mathf.Max(maxY, w.y);
+                    minX = Mathf.Min(minX, w.x);
+                    maxX = Mathf.Max(maxX, w.x);
+                    minY = Mathf.Min(minY, w.y);
+                    maxY = Mathf.Max(maxY, w.y);
                 }
                 return new Rect(minX, minY, maxX - minX, maxY - minY);
             }
@@ -152,14 +182,26 @@ namespace UnityEngine
         static List<T> Live<T>() where T : Component
         {
             var list = new List<T>();
-            foreach (Component c in StandIn.components) if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy) list.Add(t);
+            foreach (Component c in StandIn.components)
+            {
+                if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy)
+                {
+                    list.Add(t);
+                }
+            }
             return list;
         }
 
         static List<Collider2D> Colliders(int layerMask)
         {
             var list = new List<Collider2D>();
-            foreach (Collider2D c in Live<Collider2D>()) if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0) list.Add(c);
+            foreach (Collider2D c in Live<Collider2D>())
+            {
+                if (c.enabled && (layerMask & (1 << c.gameObject.layer)) != 0)
+                {
+                    list.Add(c);
+                }
+            }
             return list;
         }
 
@@ -168,7 +210,10 @@ namespace UnityEngine
             Collider2D best = null;
             foreach (Collider2D c in Colliders(layerMask))
             {
-                if (c.Contains(point) && (best == null || c.transform.position.z < best.transform.position.z)) best = c;
+                if (c.Contains(point) && (best == null || c.transform.position.z < best.transform.position.z))
+                {
+                    best = c;
+                }
             }
             return best;
         }
@@ -178,7 +223,10 @@ namespace UnityEngine
             var hits = new List<RaycastHit2D>();
             foreach (Collider2D c in Colliders(layerMask))
             {
-                if (c.Crosses(start, end, out float fraction)) hits.Add(new RaycastHit2D { collider = c, fraction = fraction });
+                if (c.Crosses(start, end, out float fraction))
+                {
+                    hits.Add(new RaycastHit2D { collider = c, fraction = fraction });
+                }
             }
             hits.Sort((a, b) => a.fraction.CompareTo(b.fraction));
             return hits.ToArray();
@@ -204,13 +252,22 @@ namespace UnityEngine
             foreach (DistanceJoint2D joint in Live<DistanceJoint2D>())
             {
                 Rigidbody2D body = joint.GetComponent<Rigidbody2D>();
-                if (!joint.enabled || body == null || !body.Simulated) continue;
+                if (!joint.enabled || body == null || !body.Simulated)
+                {
+                    continue;
+                }
                 Vector3 own = joint.transform.TransformPoint(joint.anchor);
                 Vector3 other = joint.connectedBody ? joint.connectedBody.transform.TransformPoint(joint.connectedAnchor) : (Vector3)joint.connectedAnchor;
                 Vector3 gap = other - own;
                 gap.z = 0f;
-                if (gap.magnitude > joint.distance) body.transform.position += gap - gap.normalized * joint.distance;
-                if (joint.connectedBody) body.velocity = joint.connectedBody.velocity;
+                if (gap.magnitude > joint.distance)
+                {
+                    body.transform.position += gap - gap.normalized * joint.distance;
+                }
+                if (joint.connectedBody)
+                {
+                    body.velocity = joint.connectedBody.velocity;
+                }
             }
             Contacts();
         }
@@ -235,11 +292,17 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ba = a.attachedRigidbody, bb = b.attachedRigidbody;
-                    if (ba == bb || !((ba != null && ba.Simulated) || (bb != null && bb.Simulated))) continue;
+                    if (ba == bb || !((ba != null && ba.Simulated) || (bb != null && bb.Simulated)))
+                    {
+                        continue;
+                    }
                     Rect ra = a.Bounds, rb = b.Bounds;
                     float overlapX = Mathf.Min(ra.xMax, rb.xMax) - Mathf.Max(ra.xMin, rb.xMin);
                     float overlapY = Mathf.Min(ra.yMax, rb.yMax) - Mathf.Max(ra.yMin, rb.yMin);
-                    if (overlapX <= 0f || overlapY <= 0f) continue;
+                    if (overlapX <= 0f || overlapY <= 0f)
+                    {
+                        continue;
+                    }
                     now.Add((a, b));
                     if (!overlapping.Contains((a, b)))
                     {
@@ -248,8 +311,14 @@ namespace UnityEngine
                         a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = vb - va, contacts = new[] { new ContactPoint2D { point = point, collider = b, otherCollider = a } } }, SendMessageOptions.DontRequireReceiver);
                         b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = va - vb, contacts = new[] { new ContactPoint2D { point = point, collider = a, otherCollider = b } } }, SendMessageOptions.DontRequireReceiver);
                     }
-                    if (bb == null && ba != null && ba.Simulated) PushOut(ba, ra, rb);
-                    else if (ba == null && bb != null && bb.Simulated) PushOut(bb, rb, ra);
+                    if (bb == null && ba != null && ba.Simulated)
+                    {
+                        PushOut(ba, ra, rb);
+                    }
+                    else if (ba == null && bb != null && bb.Simulated)
+                    {
+                        PushOut(bb, rb, ra);
+                    }
                 }
             }
             overlapping = now;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Random: plain value type for running the game scripts without the engine.
+// Stand-in for Unity's UnityEngine.Random: a static class of seeded random numbers for running the game scripts without the engine.
 using System;
 
 namespace UnityEngine
@@ -24,7 +24,10 @@ namespace UnityEngine
 
         public static int Range(int min, int max)
         {
-            if (max <= min) return min;
+            if (max <= min)
+            {
+                return min;
+            }
             return rng.Next(min, max);
         }
 

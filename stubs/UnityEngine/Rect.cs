@@ -19,15 +19,45 @@ namespace UnityEngine
             m_height = height;
         }
 
-        public float x { get { return m_x; } }
-        public float y { get { return m_y; } }
-        public float width { get { return m_width; } }
-        public float height { get { return m_height; } }
+        public float x
+        {
+            get { return m_x; }
+        }
 
-        public float xMin { get { return m_x; } }
-        public float yMin { get { return m_y; } }
-        public float xMax { get { return m_x + m_width; } }
-        public float yMax { get { return m_y + m_height; } }
+        public float y
+        {
+            get { return m_y; }
+        }
+
+        public float width
+        {
+            get { return m_width; }
+        }
+
+        public float height
+        {
+            get { return m_height; }
+        }
+
+        public float xMin
+        {
+            get { return m_x; }
+        }
+
+        public float yMin
+        {
+            get { return m_y; }
+        }
+
+        public float xMax
+        {
+            get { return m_x + m_width; }
+        }
+
+        public float yMax
+        {
+            get { return m_y + m_height; }
+        }
 
         public static bool operator ==(Rect a, Rect b)
         {
@@ -41,7 +71,10 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (!(other is Rect)) return false;
+            if (!(other is Rect))
+            {
+                return false;
+            }
             Rect r = (Rect)other;
             return m_x.Equals(r.m_x) && m_y.Equals(r.m_y) && m_width.Equals(r.m_width) && m_height.Equals(r.m_height);
         }

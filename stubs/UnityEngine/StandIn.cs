@@ -57,13 +57,19 @@ namespace UnityEngine
         }
 
         /// <summary>The key is down for the next frame only.</summary>
-        public static void PressKey(KeyCode key) { Input.keysDown.Add(key); }
+        public static void PressKey(KeyCode key)
+        {
+            Input.keysDown.Add(key);
+        }
 
         /// <summary>Runs frames for the given seconds of unscaled time.</summary>
         public static void Wait(float seconds)
         {
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
-            for (int i = 0; i < frames; i++) Frame();
+            for (int i = 0; i < frames; i++)
+            {
+                Frame();
+            }
         }
 
         /// <summary>Sends a message such as OnApplicationPause or OnApplicationQuit to every behaviour on an active object.</summary>
@@ -71,7 +77,10 @@ namespace UnityEngine
         {
             foreach (Component c in components.ToArray())
             {
-                if (c is MonoBehaviour && !c.destroyed && c.gameObject.activeInHierarchy) Call(c, methodName, value);
+                if (c is MonoBehaviour && !c.destroyed && c.gameObject.activeInHierarchy)
+                {
+                    Call(c, methodName, value);
+                }
             }
         }
 
@@ -92,42 +101,87 @@ namespace UnityEngine
             while (fixedTimeAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 fixedTimeAccumulator -= Time.fixedDeltaTime;
-                foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Call(b, "FixedUpdate", null);
+                foreach (MonoBehaviour b in Behaviours())
+                {
+                    if (Runs(b) && b.started)
+                    {
+                        Call(b, "FixedUpdate", null);
+                    }
+                }
                 Physics2D.Step(Time.fixedDeltaTime);
             }
-            foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Call(b, "Update", null);
+            foreach (MonoBehaviour b in Behaviours())
+            {
+                if (Runs(b) && b.started)
+                {
+                    Call(b, "Update", null);
+                }
+            }
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (c.done || frameCount < c.resumeFrame || Time.time < c.waitUntil) continue;
+                if (c.done || frameCount < c.resumeFrame || Time.time < c.waitUntil)
+                {
+                    continue;
+                }
                 Advance(c);
             }
             coroutines.RemoveAll(c => c.done);
             foreach (Invocation i in invokes.ToArray())
             {
-                if (i.time > Time.time || !invokes.Contains(i)) continue;
+                if (i.time > Time.time || !invokes.Contains(i))
+                {
+                    continue;
+                }
                 invokes.Remove(i);
-                if (!i.owner.destroyed) Invoke(i.owner, i.methodName, null);
+                if (!i.owner.destroyed)
+                {
+                    Invoke(i.owner, i.methodName, null);
+                }
             }
-            foreach (MonoBehaviour b in Behaviours()) if (Runs(b) && b.started) Call(b, "LateUpdate", null);
-            foreach (Object o in destroyQueue.ToArray()) DestroyNow(o);
+            foreach (MonoBehaviour b in Behaviours())
+            {
+                if (Runs(b) && b.started)
+                {
+                    Call(b, "LateUpdate", null);
+                }
+            }
+            foreach (Object o in destroyQueue.ToArray())
+            {
+                DestroyNow(o);
+            }
             destroyQueue.Clear();
             Input.keysDown.Clear();
             if (Input.touchList.Count > 0)
             {
                 Touch t = Input.touchList[0];
-                if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) Input.touchList.Clear();
-                else Input.touchList[0] = new Touch { position = t.position, rawPosition = t.rawPosition, phase = TouchPhase.Stationary };
+                if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
+                {
+                    Input.touchList.Clear();
+                }
+                else
+                {
+                    Input.touchList[0] = new Touch { position = t.position, rawPosition = t.rawPosition, phase = TouchPhase.Stationary };
+                }
             }
         }
 
         static MonoBehaviour[] Behaviours()
         {
             var list = new List<MonoBehaviour>();
-            foreach (Component c in components) if (c is MonoBehaviour b) list.Add(b);
+            foreach (Component c in components)
+            {
+                if (c is MonoBehaviour b)
+                {
+                    list.Add(b);
+                }
+            }
             return list.ToArray();
         }
 
-        static bool Runs(MonoBehaviour b) { return !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy; }
+        static bool Runs(MonoBehaviour b)
+        {
+            return !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
+        }
 
         internal static void Advance(Coroutine c)
         {
@@ -142,7 +196,10 @@ namespace UnityEngine
 
         internal static void Awake(MonoBehaviour b)
         {
-            if (b.awoken) return;
+            if (b.awoken)
+            {
+                return;
+            }
             b.awoken = true;
             Call(b, "Awake", null);
         }
@@ -150,30 +207,66 @@ namespace UnityEngine
         internal static void OnHierarchyChange(GameObject go, bool wasActive)
         {
             bool now = go.activeInHierarchy;
-            if (!wasActive && now) OnBecameActive(go);
-            else if (wasActive && !now) OnBecameInactive(go);
+            if (!wasActive && now)
+            {
+                OnBecameActive(go);
+            }
+            else if (wasActive && !now)
+            {
+                OnBecameInactive(go);
+            }
         }
 
         internal static void OnBecameActive(GameObject go)
         {
-            if (!go.activeSelf) return;
-            foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour b && !b.destroyed) Awake(b);
-            foreach (Transform child in go.transform.children.ToArray()) OnBecameActive(child.gameObject);
+            if (!go.activeSelf)
+            {
+                return;
+            }
+            foreach (Component c in go.components.ToArray())
+            {
+                if (c is MonoBehaviour b && !b.destroyed)
+                {
+                    Awake(b);
+                }
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+            {
+                OnBecameActive(child.gameObject);
+            }
         }
 
         static void OnBecameInactive(GameObject go)
         {
-            foreach (Coroutine c in coroutines) if (c.owner.gameObject == go) c.done = true;
-            foreach (Transform child in go.transform.children) OnBecameInactive(child.gameObject);
+            foreach (Coroutine c in coroutines)
+            {
+                if (c.owner.gameObject == go)
+                {
+                    c.done = true;
+                }
+            }
+            foreach (Transform child in go.transform.children)
+            {
+                OnBecameInactive(child.gameObject);
+            }
         }
 
         static void DestroyNow(Object o)
         {
             if (o is GameObject go)
             {
-                foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
-                foreach (Component c in go.components.ToArray()) DestroyNow(c);
-                if (go.transform.parentField != null) go.transform.parentField.children.Remove(go.transform);
+                foreach (Transform child in go.transform.children.ToArray())
+                {
+                    DestroyNow(child.gameObject);
+                }
+                foreach (Component c in go.components.ToArray())
+                {
+                    DestroyNow(c);
+                }
+                if (go.transform.parentField != null)
+                {
+                    go.transform.parentField.children.Remove(go.transform);
+                }
                 gameObjects.Remove(go);
                 go.destroyed = true;
             }
@@ -182,14 +275,23 @@ namespace UnityEngine
                 c.destroyed = true;
                 c.owner.components.Remove(c);
                 components.Remove(c);
-                coroutines.ForEach(r => { if (r.owner == c) r.done = true; });
+                foreach (Coroutine r in coroutines)
+                {
+                    if (r.owner == c)
+                    {
+                        r.done = true;
+                    }
+                }
                 invokes.RemoveAll(i => i.owner == c);
             }
         }
 
         static MethodInfo Find(Type type, string methodName)
         {
-            if (methodCache.TryGetValue((type, methodName), out MethodInfo cached)) return cached;
+            if (methodCache.TryGetValue((type, methodName), out MethodInfo cached))
+            {
+                return cached;
+            }
             MethodInfo found = null;
             for (Type t = type; t != null && found == null; t = t.BaseType)
             {
@@ -210,7 +312,10 @@ namespace UnityEngine
         internal static bool Call(object target, string methodName, object value)
         {
             MethodInfo m = Find(target.GetType(), methodName);
-            if (m == null) return false;
+            if (m == null)
+            {
+                return false;
+            }
             Invoke(target, methodName, value);
             return true;
         }
@@ -218,7 +323,10 @@ namespace UnityEngine
         internal static object Invoke(object target, string methodName, object value)
         {
             MethodInfo m = Find(target.GetType(), methodName);
-            if (m == null) throw new MissingMethodException(target.GetType().Name, methodName);
+            if (m == null)
+            {
+                throw new MissingMethodException(target.GetType().Name, methodName);
+            }
             try
             {
                 return m.Invoke(target, m.GetParameters().Length == 1 ? new[] { value } : null);

@@ -11,23 +11,46 @@ namespace UnityEngine
         private Quaternion localRotationField = Quaternion.identity;
         private Vector3 localScaleField = Vector3.one;
 
-        public Vector3 localPosition { get { return localPositionField; } set { localPositionField = value; } }
-        public Quaternion localRotation { get { return localRotationField; } set { localRotationField = value; } }
-        public Vector3 localScale { get { return localScaleField; } set { localScaleField = value; } }
+        public Vector3 localPosition
+        {
+            get { return localPositionField; }
+            set { localPositionField = value; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return localRotationField; }
+            set { localRotationField = value; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return localScaleField; }
+            set { localScaleField = value; }
+        }
 
         public Transform parent
         {
             get { return parentField; }
             set
             {
-                if (parentField == value) return;
+                if (parentField == value)
+                {
+                    return;
+                }
                 Vector3 worldPosition = position;
                 Quaternion worldRotation = rotation;
                 Vector3 worldScale = lossyScale;
                 bool was = gameObject.activeInHierarchy;
-                if (parentField != null) parentField.children.Remove(this);
+                if (parentField != null)
+                {
+                    parentField.children.Remove(this);
+                }
                 parentField = value;
-                if (value != null) value.children.Add(this);
+                if (value != null)
+                {
+                    value.children.Add(this);
+                }
                 position = worldPosition;
                 rotation = worldRotation;
                 Vector3 parentScale = value != null ? value.lossyScale : Vector3.one;
@@ -36,7 +59,10 @@ namespace UnityEngine
             }
         }
 
-        static float Divide(float a, float b) { return b == 0f ? a : a / b; }
+        static float Divide(float a, float b)
+        {
+            return b == 0f ? a : a / b;
+        }
 
         public Vector3 position
         {
@@ -55,7 +81,10 @@ namespace UnityEngine
             get { return parentField == null ? localScaleField : Vector3.Scale(parentField.lossyScale, localScaleField); }
         }
 
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 up
+        {
+            get { return rotation * Vector3.up; }
+        }
 
         public Vector3 TransformPoint(Vector3 point)
         {
@@ -77,8 +106,14 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo)
         {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulerAngles);
-            else rotation = Quaternion.Euler(eulerAngles) * rotation;
+            if (relativeTo == Space.Self)
+            {
+                localRotation = localRotation * Quaternion.Euler(eulerAngles);
+            }
+            else
+            {
+                rotation = Quaternion.Euler(eulerAngles) * rotation;
+            }
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Vector2: plain value type for running the game scripts without the engine.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -16,11 +15,30 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
-        public static Vector2 up { get { return new Vector2(0f, 1f); } }
-        public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+        public static Vector2 zero
+        {
+            get { return new Vector2(0f, 0f); }
+        }
+
+        public static Vector2 one
+        {
+            get { return new Vector2(1f, 1f); }
+        }
+
+        public static Vector2 up
+        {
+            get { return new Vector2(0f, 1f); }
+        }
+
+        public float sqrMagnitude
+        {
+            get { return x * x + y * y; }
+        }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(x * x + y * y); }
+        }
 
         public Vector2 normalized
         {
@@ -39,44 +57,45 @@ namespace UnityEngine
         public static float Angle(Vector2 from, Vector2 to)
         {
             float d = Dot(from.normalized, to.normalized);
-            if (d > 1f) d = 1f;
-            if (d < -1f) d = -1f;
+            if (d > 1f)
+            {
+                d = 1f;
+            }
+            if (d < -1f)
+            {
+                d = -1f;
+            }
             return (float)(Math.Acos(d) * 180.0 / Math.PI);
         }
 
-        public static float Distance(Vector2 a, Vector2 b)
+        public static Vector2 operator +(Vector2 a, Vector2 b)
         {
-            return (a - b).magnitude;
+            return new Vector2(a.x + b.x, a.y + b.y);
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-
-        public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
-        public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-
-        public override bool Equals(object other)
+        public static Vector2 operator -(Vector2 a, Vector2 b)
         {
-            if (!(other is Vector2)) return false;
-            Vector2 v = (Vector2)other;
-            return x.Equals(v.x) && y.Equals(v.y);
+            return new Vector2(a.x - b.x, a.y - b.y);
         }
 
-        public override int GetHashCode()
+        public static Vector2 operator *(Vector2 a, float d)
         {
-            return HashCode.Combine(x, y);
+            return new Vector2(a.x * d, a.y * d);
         }
 
-        public override string ToString()
+        public static Vector2 operator /(Vector2 a, float d)
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
+            return new Vector2(a.x / d, a.y / d);
+        }
+
+        public static implicit operator Vector3(Vector2 v)
+        {
+            return new Vector3(v.x, v.y, 0f);
+        }
+
+        public static implicit operator Vector2(Vector3 v)
+        {
+            return new Vector2(v.x, v.y);
         }
     }
 }

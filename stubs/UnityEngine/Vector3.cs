@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Vector3: plain value type for running the game scripts without the engine.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -18,13 +17,40 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
-        public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+        public static Vector3 zero
+        {
+            get { return new Vector3(0f, 0f, 0f); }
+        }
+
+        public static Vector3 one
+        {
+            get { return new Vector3(1f, 1f, 1f); }
+        }
+
+        public static Vector3 up
+        {
+            get { return new Vector3(0f, 1f, 0f); }
+        }
+
+        public static Vector3 right
+        {
+            get { return new Vector3(1f, 0f, 0f); }
+        }
+
+        public static Vector3 forward
+        {
+            get { return new Vector3(0f, 0f, 1f); }
+        }
+
+        public float sqrMagnitude
+        {
+            get { return x * x + y * y + z * z; }
+        }
+
+        public float magnitude
+        {
+            get { return (float)Math.Sqrt(x * x + y * y + z * z); }
+        }
 
         public Vector3 normalized
         {
@@ -48,8 +74,14 @@ namespace UnityEngine
         public static float Angle(Vector3 from, Vector3 to)
         {
             float d = Dot(from.normalized, to.normalized);
-            if (d > 1f) d = 1f;
-            if (d < -1f) d = -1f;
+            if (d > 1f)
+            {
+                d = 1f;
+            }
+            if (d < -1f)
+            {
+                d = -1f;
+            }
             return (float)(Math.Acos(d) * 180.0 / Math.PI);
         }
 
@@ -60,8 +92,14 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            if (t < 0f) t = 0f;
-            if (t > 1f) t = 1f;
+            if (t < 0f)
+            {
+                t = 0f;
+            }
+            if (t > 1f)
+            {
+                t = 1f;
+            }
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
@@ -70,31 +108,24 @@ namespace UnityEngine
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         }
 
-        public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
-        public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-        public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
-        public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
-        public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
-        public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-
-        public override bool Equals(object other)
+        public static Vector3 operator +(Vector3 a, Vector3 b)
         {
-            if (!(other is Vector3)) return false;
-            Vector3 v = (Vector3)other;
-            return x.Equals(v.x) && y.Equals(v.y) && z.Equals(v.z);
+            return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         }
 
-        public override int GetHashCode()
+        public static Vector3 operator -(Vector3 a, Vector3 b)
         {
-            return HashCode.Combine(x, y, z);
+            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public override string ToString()
+        public static Vector3 operator *(Vector3 a, float d)
         {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2})", x, y, z);
+            return new Vector3(a.x * d, a.y * d, a.z * d);
+        }
+
+        public static Vector3 operator *(float d, Vector3 a)
+        {
+            return new Vector3(a.x * d, a.y * d, a.z * d);
         }
     }
 }
