@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using ZalbeTix.Character;
 using ZalbeTix.Data;
 using ZalbeTix.UI;
 using ZalbeTix.Weapons;
@@ -246,13 +247,13 @@ namespace ZalbeTix.Example
 
         public float Health()
         {
-            return (float)typeof(ZalbeTix.Character.DamageManager).GetField("healthCurrent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.damage);
+            return (float)typeof(DamageManager).GetField("healthCurrent", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.damage);
         }
 
         public string Injuries()
         {
             int shown = 0, all = 0;
-            foreach (ZalbeTix.Character.InjurySprite injury in scene.character.GetComponentsInChildren<ZalbeTix.Character.InjurySprite>(true))
+            foreach (InjurySprite injury in scene.character.GetComponentsInChildren<InjurySprite>(true))
             {
                 all++;
                 if (injury.Show)
@@ -265,18 +266,13 @@ namespace ZalbeTix.Example
 
         public int Patches()
         {
-            int shown = 0;
-            foreach (SpriteRenderer patch in scene.game.effectsManager.damageOverlay.GetComponentsInChildren<SpriteRenderer>(false))
-            {
-                shown++;
-            }
-            return shown;
+            return scene.game.effectsManager.damageOverlay.GetComponentsInChildren<SpriteRenderer>(false).Length;
         }
 
         string Parts()
         {
             var parts = new List<string>();
-            ZalbeTix.Character.CharacterManager c = scene.character;
+            CharacterManager c = scene.character;
             foreach (Collider2D part in new[] { c.head, c.body, c.armLeft, c.armRight, c.legLeft, c.legRight })
             {
                 Vector3 p = scene.mainCamera.WorldToScreenPoint(part.transform.position);

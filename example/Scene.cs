@@ -1,7 +1,6 @@
 using UnityEngine;
 using ZalbeTix.Character;
 using ZalbeTix.Data;
-using ZalbeTix.UI;
 using ZalbeTix.Weapons;
 
 namespace ZalbeTix.Example

@@ -131,7 +131,8 @@ namespace ZalbeTix.Tests
             Vector3[] pose = Pose();
             CloseTitle();
             Do("down 500 250", "move 150 250", "wait 0.3", "up", "wait 0.5");
-            Do("key 2", "press Inventory_Button", "wait 0.5", "press Hook_Hand", "press Inventory_Button", "wait 0.5");
+            Do("key 2");
+            EquipAgain("Hook Hand");
             Drop(300);
             Do("wait 0.2");
             Assert.NotEqual(pose, Pose());

@@ -77,7 +77,14 @@ namespace ZalbeTix.Tests
         protected void Equip(string storeLabel)
         {
             CloseTitle();
-            Do("key 2", "press Inventory_Button", "wait 0.5", "press " + storeLabel.Replace(' ', '_'), "press Inventory_Button", "wait 0.5");
+            Do("key 2");
+            EquipAgain(storeLabel);
+        }
+
+        /// <summary>Equips an owned weapon through the inventory.</summary>
+        protected void EquipAgain(string storeLabel)
+        {
+            Do("press Inventory_Button", "wait 0.5", "press " + storeLabel.Replace(' ', '_'), "press Inventory_Button", "wait 0.5");
         }
 
         /// <summary>A sound whose clip name starts with the given text is playing.</summary>

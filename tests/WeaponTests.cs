@@ -38,11 +38,6 @@ namespace ZalbeTix.Tests
             Do("move " + toX + " 250");
         }
 
-        void EquipAgain(string storeLabel)
-        {
-            Do("press Inventory_Button", "wait 0.5", "press " + storeLabel.Replace(' ', '_'), "press Inventory_Button", "wait 0.5");
-        }
-
         [Fact]
         public void AxeSlashesAFastPassAndThrowsACopyThatSticks()
         {

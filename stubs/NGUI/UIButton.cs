@@ -16,7 +16,7 @@ public class EventDelegate
 
     public void Execute()
     {
-        target.GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+        StandIn.Invoke(target, methodName, null);
     }
 }
 

@@ -10,9 +10,9 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Component c in StandIn.components)
+                foreach (Camera cam in FindObjectsOfType<Camera>())
                 {
-                    if (c is Camera cam && cam.enabled && !cam.destroyed && cam.tag == "MainCamera" && cam.gameObject.activeInHierarchy)
+                    if (cam.enabled && cam.tag == "MainCamera")
                     {
                         return cam;
                     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Color: plain value type for running the game scripts without the engine.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -55,14 +54,7 @@ namespace UnityEngine
 
         public static Color Lerp(Color a, Color b, float t)
         {
-            if (t < 0f)
-            {
-                t = 0f;
-            }
-            if (t > 1f)
-            {
-                t = 1f;
-            }
+            t = Mathf.Clamp01(t);
             return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
         }
 
@@ -78,22 +70,12 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (!(other is Color))
-            {
-                return false;
-            }
-            Color c = (Color)other;
-            return r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
+            return other is Color c && this == c;
         }
 
         public override int GetHashCode()
         {
             return HashCode.Combine(r, g, b, a);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
         }
     }
 }

@@ -78,6 +78,7 @@ namespace UnityEngine
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal float seconds;
+
         public WaitForSeconds(float seconds)
         {
             this.seconds = seconds;

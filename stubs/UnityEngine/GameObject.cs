@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.GameObject: components, activation, hierarchy queries and SendMessage.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -66,12 +65,7 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component
         {
-            return (T)AddComponent(typeof(T));
-        }
-
-        public Component AddComponent(Type type)
-        {
-            var component = (Component)Activator.CreateInstance(type, true);
+            var component = (T)Activator.CreateInstance(typeof(T), true);
             Attach(component);
             if (activeInHierarchy && component is MonoBehaviour behaviour)
             {

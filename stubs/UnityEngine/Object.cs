@@ -48,11 +48,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public override string ToString()
-        {
-            return name;
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Component
         {
             var found = new List<T>();
@@ -115,7 +110,7 @@ namespace UnityEngine
                 copy.Attach(clone);
                 map[c] = clone;
             }
-            foreach (Transform child in new List<Transform>(st.children))
+            foreach (Transform child in st.children)
             {
                 GameObject childCopy = CloneTree(child.gameObject, map);
                 childCopy.transform.parentField = ct;
@@ -150,7 +145,7 @@ namespace UnityEngine
                 return map.TryGetValue(o, out object mapped) ? mapped : o;
             }
             Type t = value.GetType();
-            if (t.IsPrimitive || t.IsEnum || value is string || t.IsValueType)
+            if (t.IsValueType || value is string)
             {
                 return value;
             }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's 2D physics: bodies moved by gravity and velocity, one-way distance joints, box colliders
 // with contact messages and push-out from static colliders, and point and line queries. No solver.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -181,15 +180,7 @@ namespace UnityEngine
 
         static List<T> Live<T>() where T : Component
         {
-            var list = new List<T>();
-            foreach (Component c in StandIn.components)
-            {
-                if (c is T t && !c.destroyed && c.gameObject.activeInHierarchy)
-                {
-                    list.Add(t);
-                }
-            }
-            return list;
+            return new List<T>(Object.FindObjectsOfType<T>());
         }
 
         static List<Collider2D> Colliders(int layerMask)

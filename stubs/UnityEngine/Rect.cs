@@ -71,12 +71,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            if (!(other is Rect))
-            {
-                return false;
-            }
-            Rect r = (Rect)other;
-            return m_x.Equals(r.m_x) && m_y.Equals(r.m_y) && m_width.Equals(r.m_width) && m_height.Equals(r.m_height);
+            return other is Rect r && this == r;
         }
 
         public override int GetHashCode()

@@ -1,7 +1,6 @@
 // Stand-in only (not a Unity API): the host's part of the engine. It keeps the world, runs the player loop one
 // frame at a time, feeds touches and keys, sends application messages and resets the world between tests.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -88,8 +87,7 @@ namespace UnityEngine
         {
             frameCount++;
             Time.Advance(FrameTime);
-            MonoBehaviour[] behaviours = Behaviours();
-            foreach (MonoBehaviour b in behaviours)
+            foreach (MonoBehaviour b in Behaviours())
             {
                 if (Runs(b) && !b.started)
                 {
@@ -101,22 +99,10 @@ namespace UnityEngine
             while (fixedTimeAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
                 fixedTimeAccumulator -= Time.fixedDeltaTime;
-                foreach (MonoBehaviour b in Behaviours())
-                {
-                    if (Runs(b) && b.started)
-                    {
-                        Call(b, "FixedUpdate", null);
-                    }
-                }
+                CallStarted("FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
             }
-            foreach (MonoBehaviour b in Behaviours())
-            {
-                if (Runs(b) && b.started)
-                {
-                    Call(b, "Update", null);
-                }
-            }
+            CallStarted("Update");
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (c.done || frameCount < c.resumeFrame || Time.time < c.waitUntil)
@@ -138,13 +124,7 @@ namespace UnityEngine
                     Invoke(i.owner, i.methodName, null);
                 }
             }
-            foreach (MonoBehaviour b in Behaviours())
-            {
-                if (Runs(b) && b.started)
-                {
-                    Call(b, "LateUpdate", null);
-                }
-            }
+            CallStarted("LateUpdate");
             foreach (Object o in destroyQueue.ToArray())
             {
                 DestroyNow(o);
@@ -176,6 +156,18 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
+        }
+
+        /// <summary>Calls an update method on every started behaviour that runs.</summary>
+        static void CallStarted(string methodName)
+        {
+            foreach (MonoBehaviour b in Behaviours())
+            {
+                if (Runs(b) && b.started)
+                {
+                    Call(b, methodName, null);
+                }
+            }
         }
 
         static bool Runs(MonoBehaviour b)

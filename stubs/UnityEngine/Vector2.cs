@@ -40,15 +40,6 @@ namespace UnityEngine
             get { return (float)Math.Sqrt(x * x + y * y); }
         }
 
-        public Vector2 normalized
-        {
-            get
-            {
-                float m = magnitude;
-                return m > 1e-5f ? new Vector2(x / m, y / m) : zero;
-            }
-        }
-
         public static float Dot(Vector2 a, Vector2 b)
         {
             return a.x * b.x + a.y * b.y;
@@ -56,16 +47,7 @@ namespace UnityEngine
 
         public static float Angle(Vector2 from, Vector2 to)
         {
-            float d = Dot(from.normalized, to.normalized);
-            if (d > 1f)
-            {
-                d = 1f;
-            }
-            if (d < -1f)
-            {
-                d = -1f;
-            }
-            return (float)(Math.Acos(d) * 180.0 / Math.PI);
+            return Vector3.Angle(from, to);
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b)

@@ -73,15 +73,7 @@ namespace UnityEngine
 
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float d = Dot(from.normalized, to.normalized);
-            if (d > 1f)
-            {
-                d = 1f;
-            }
-            if (d < -1f)
-            {
-                d = -1f;
-            }
+            float d = Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f);
             return (float)(Math.Acos(d) * 180.0 / Math.PI);
         }
 
@@ -92,14 +84,7 @@ namespace UnityEngine
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
-            if (t < 0f)
-            {
-                t = 0f;
-            }
-            if (t > 1f)
-            {
-                t = 1f;
-            }
+            t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
         }
 
