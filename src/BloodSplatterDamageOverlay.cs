@@ -44,16 +44,16 @@ namespace ZalbeTix
                 Vector3 randomSpawnPosition = Vector3.zero;
                 // x is random across the playable width, centred on the camera.
                 randomSpawnPosition.x = UnityEngine.Random.Range(0f, screenBounds.playableWorldWidth) - screenBounds.playableWorldWidth / 2f + screenBounds.camera.transform.position.x;
-                randomSpawnPosition.y = screenBounds.GetWorldYOfScreenTop() + patchOffset;
+                randomSpawnPosition.y = screenBounds.GetWorldYOfScreenTop() - screenBounds.camera.transform.position.y + patchOffset;
 
-                // Half the patches get their y mirrored through zero, placing them below instead
-                // of above.
+                // Half the patches get their y, taken from the camera, mirrored through zero,
+                // placing them below instead of above.
                 if (UnityEngine.Random.Range(0, 2) == 0)
                 {
                     randomSpawnPosition.y *= -1;
                 }
 
-                randomSpawnPosition.y -= screenBounds.camera.transform.position.y;
+                randomSpawnPosition.y += screenBounds.camera.transform.position.y;
 
                 GameObject instance = GameObject.Instantiate(patchPrefab, randomSpawnPosition, Quaternion.AngleAxis(UnityEngine.Random.Range(0f, 360f), Vector3.forward)) as GameObject;
                 instance.name = "Blood Patch " + i;

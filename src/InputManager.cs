@@ -54,7 +54,7 @@ namespace ZalbeTix
                     this.weaponManager.OnInputDown( worldInputPos );
                     this.inventory.OnWorldInputDown();
                 }
-                else if( touch.phase == TouchPhase.Ended )
+                else if( touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled )
                 {
                     this.weaponManager.OnInputUp( worldInputPos );
                 }

@@ -43,6 +43,7 @@ namespace ZalbeTix
 
         public void OnTitleScreenClose()
         {
+            this.StopCoroutine("FadeInto");
             this.StartCoroutine( "FadeInto", this.backgroundManager.GetCurrent().music );
         }
 

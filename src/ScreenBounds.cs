@@ -52,21 +52,22 @@ namespace ZalbeTix
             this.lastOrthoSize = this.camera.orthographicSize;
 
             // World Y of the screen top, measured from the origin; the colliders below are offset
-            // from the camera by this.
+            // from the camera by the view's half height instead.
             float distanceToTop = this.GetWorldYOfScreenTop();
             float screenLeftEdge = this.camera.transform.position.x - (this.lastWidth / this.lastHeight) * this.camera.orthographicSize;
             // Narrow screens use their real left edge; wider ones clamp to half of
-            // playableWorldWidth, so with 3.6864 the edge is -1.8432.
-            float playableAreaLeft = Mathf.Abs( this.camera.transform.position.x - screenLeftEdge ) < playableWorldWidth / 2f ? screenLeftEdge : playableWorldWidth / -2f;
+            // playableWorldWidth left of the camera, so with 3.6864 and the camera at 0 the edge
+            // is -1.8432.
+            float playableAreaLeft = Mathf.Abs( this.camera.transform.position.x - screenLeftEdge ) < playableWorldWidth / 2f ? screenLeftEdge : this.camera.transform.position.x + playableWorldWidth / -2f;
 
             this.playableAreaTopLeftMarker.transform.position = new Vector3( playableAreaLeft, distanceToTop, 0f );
 
             // Collider centres sit half a thickness past the edge, so the inner faces line up with
             // the bounds.
-            this.top.transform.position = this.camera.transform.position + Vector3.up * ( distanceToTop + this.boundsThickness / 2f );
-            this.bottom.transform.position = this.camera.transform.position + Vector3.up * ( distanceToTop + this.boundsThickness / 2f ) * -1f;
-            this.left.transform.position = this.camera.transform.position + Vector3.right * ( playableAreaLeft - this.boundsThickness / 2f );
-            this.right.transform.position = this.camera.transform.position + Vector3.right * ( playableAreaLeft * -1f + this.boundsThickness / 2f );
+            this.top.transform.position = this.camera.transform.position + Vector3.up * ( this.camera.orthographicSize + this.boundsThickness / 2f );
+            this.bottom.transform.position = this.camera.transform.position + Vector3.up * ( this.camera.orthographicSize + this.boundsThickness / 2f ) * -1f;
+            this.left.transform.position = this.camera.transform.position + Vector3.right * ( playableAreaLeft - this.camera.transform.position.x - this.boundsThickness / 2f );
+            this.right.transform.position = this.camera.transform.position + Vector3.right * ( ( playableAreaLeft - this.camera.transform.position.x ) * -1f + this.boundsThickness / 2f );
 
             // Width is the view width plus one thickness on each side, so the corners overlap the
             // side colliders.

@@ -21,7 +21,7 @@ public class TouchEventReceiver : MonoBehaviour
 			{
 				gameObject.SendMessage("OnTouchMove", touch.rawPosition, SendMessageOptions.RequireReceiver);
 			}
-			else if(touch.phase == TouchPhase.Ended) 
+			else if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) 
 			{
 				gameObject.SendMessage("OnTouchEnd", SendMessageOptions.RequireReceiver);
 			}

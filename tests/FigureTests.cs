@@ -33,6 +33,14 @@ namespace ZalbeTix.Tests
             Assert.True(blinked);
             Do("wait 0.3");
             Assert.False(scene.expressions.eyesClosed.activeSelf);
+
+            scene.mainCamera.transform.position = new Vector3(0f, 2f, -10f);
+            game.effectsManager.damageOverlay.Init(game);
+            SpriteRenderer[] patches = game.effectsManager.damageOverlay.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = patches.Length - 20; i < patches.Length; i++)
+            {
+                Assert.Equal(scene.mainCamera.orthographicSize + game.effectsManager.damageOverlay.patchOffset, Mathf.Abs(patches[i].transform.position.y - 2f), 3);
+            }
         }
 
         [Fact]

@@ -147,6 +147,17 @@ namespace ZalbeTix.Tests
             Do("wait 0.1");
             Assert.Equal(13f, bounds.top.transform.position.y, 3);
             Assert.Equal(3f, bounds.playableAreaTopLeftMarker.position.y, 3);
+
+            scene.mainCamera.transform.position = new Vector3(1f, 2f, -10f);
+            scene.mainCamera.orthographicSize = 2.5f;
+            Do("wait 0.1");
+            Assert.Equal(14.5f, bounds.top.transform.position.y, 3);
+            Assert.Equal(-10.5f, bounds.bottom.transform.position.y, 3);
+            Assert.Equal(-10.25f, bounds.left.transform.position.x, 3);
+            Assert.Equal(12.25f, bounds.right.transform.position.x, 3);
+            Do("screen 960 640");
+            Assert.Equal(-10.8432f, bounds.left.transform.position.x, 3);
+            Assert.Equal(12.8432f, bounds.right.transform.position.x, 3);
         }
 
         class TouchLog : MonoBehaviour
