@@ -104,6 +104,9 @@ namespace ZalbeTix.Tests
             Assert.InRange(saw.chainsawRunningLoop.volume, 0.1f, 0.9f);
             Do("wait 0.5");
             Assert.False(saw.chainsawRunningLoop.isPlaying);
+
+            Do("down 400 250", "wait 0.5", "up", "down 400 250", "wait 0.3");
+            Assert.True(Playing("Chainsaw Chewing") && Effect("Blood Fountain"));
         }
 
         [Fact]
@@ -180,6 +183,30 @@ namespace ZalbeTix.Tests
             Assert.False(game.character.IsGrabbed());
             Assert.Equal(40, Blood);
             Assert.True(Sfx("Hand Unhook") && Effect("Unhook Effect"));
+        }
+
+        [Fact]
+        public void HooksAnchorAtTheTipOnARotatedPart()
+        {
+            Equip("Hook And Chain");
+            Do("down 500 250", "wait 0.1");
+            Collider2D arm = game.character.armRight;
+            arm.transform.rotation = Quaternion.AngleAxis(60f, Vector3.forward);
+            HookAndChain chain = Equipped<HookAndChain>();
+            chain.OnTipGrabbedBodyPart(arm);
+            DistanceJoint2D joint = arm.GetComponents<DistanceJoint2D>().Single(j => j.connectedBody == chain.draggedWeapon);
+            Assert.Equal(chain.hookTip.position.x, arm.transform.TransformPoint(joint.anchor).x, 3);
+            Assert.Equal(chain.hookTip.position.y, arm.transform.TransformPoint(joint.anchor).y, 3);
+
+            Do("up", "wait 0.1");
+            EquipAgain("Hook Hand");
+            Do("down 500 250", "wait 0.1");
+            arm.transform.rotation = Quaternion.AngleAxis(60f, Vector3.forward);
+            HookHand hand = Equipped<HookHand>();
+            hand.OnTipGrabbedBodyPart(arm);
+            joint = arm.GetComponents<DistanceJoint2D>().Single(j => j.connectedBody == hand.draggedWeapon);
+            Assert.Equal(hand.hookTip.position.x, arm.transform.TransformPoint(joint.anchor).x, 3);
+            Assert.Equal(hand.hookTip.position.y, arm.transform.TransformPoint(joint.anchor).y, 3);
         }
 
         [Fact]
@@ -283,6 +310,11 @@ namespace ZalbeTix.Tests
             Do("wait 0.5");
             Sweep(150, 500, 50);
             Assert.Equal(12, Blood);
+
+            Do("wait 0.6");
+            Sweep(500, 420, 5);
+            Do("move 150 250", "wait 0.3");
+            Assert.Equal(18, Blood);
         }
 
         [Fact]
@@ -320,6 +352,18 @@ namespace ZalbeTix.Tests
             Do("down 500 250");
             Assert.False(InPart(stake));
             Assert.Equal(9, Active<WoodenStakeInstance>().Count(InPart));
+
+            Do("up", "wait 0.5", "press Reset_Scene_Button", "wait 0.5");
+            for (int i = 0; i < 10; i++)
+            {
+                Do("tap 20 700");
+            }
+            Do("down 20 700", "wait 0.6");
+            WoodenStakeInstance held = Active<WoodenStakeInstance>().Single(s => s.transform.parent == Equipped<WoodenStake>().transform);
+            int blood = Blood;
+            Do("move 200 250", "wait 0.1");
+            Assert.False(InPart(held));
+            Assert.Equal(blood + 3, Blood);
         }
 
         [Fact]

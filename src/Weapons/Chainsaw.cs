@@ -177,6 +177,7 @@ namespace ZalbeTix.Weapons
             {
                 currentBloodFountain.Stop();
             }
+            wasChainInBody = false;
 
             if (IsActive())
             {

@@ -119,9 +119,9 @@ namespace ZalbeTix.Weapons
                 // Speed is compared squared, to avoid a square root. A threshold of 100 means 10
                 // units per second.
                 bool isBashing = batEndWeight.velocity.sqrMagnitude > bashVelocityThresholdSquared;
-                // wasBashing only changes inside this block, so leaving the body during a slow
-                // swing or during cooldown is not noticed.
-                if (isBashing && Time.time - timeOfLastBash > bashCooldown)
+                // While wasBashing is set the block runs at any speed, so leaving the body during
+                // a slow swing or during cooldown is noticed.
+                if ((isBashing && Time.time - timeOfLastBash > bashCooldown) || wasBashing)
                 {
                     Collider2D[] batBashable = character.GetPartsOver(currentImpactPointBase.position, currentImpactPointTip.position);
                     

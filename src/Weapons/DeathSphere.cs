@@ -67,6 +67,7 @@ namespace ZalbeTix.Weapons
 
             this.transform.position = new Vector3(atWorldPosition.x, atWorldPosition.y, 0.0f);
             UpdateRotation();
+            lastBladeTipPosition = bladeTip.position;
 
             this.rigidbody2D.isKinematic = false;
             this.rigidbody2D.velocity = Vector3.zero;

@@ -128,9 +128,9 @@ namespace ZalbeTix.Weapons
 				addedJoint.distance = 0f;
 			
 				Vector3 posHandLocal = hookTip.position - partGrabbed.transform.position;
-				// Rotates the world offset from the part's pivot by the part's rotation before it
-				// becomes the joint anchor.
-				posHandLocal = partGrabbed.transform.rotation * posHandLocal;
+				// Rotates the world offset from the part's pivot back by the part's rotation, into
+				// the part's own frame, before it becomes the joint anchor.
+				posHandLocal = Quaternion.Inverse(partGrabbed.transform.rotation) * posHandLocal;
 				
 				addedJoint.connectedAnchor = new Vector2(hookTip.transform.localPosition.x, hookTip.transform.localPosition.y);
 				addedJoint.anchor = new Vector2(posHandLocal.x, posHandLocal.y);

@@ -152,7 +152,7 @@ namespace ZalbeTix.Weapons
 				addedJoint.distance = 0f;
 			
 				Vector3 posHandLocal = hookTip.position - partGrabbed.transform.position;
-				posHandLocal = partGrabbed.transform.rotation * posHandLocal;
+				posHandLocal = Quaternion.Inverse(partGrabbed.transform.rotation) * posHandLocal;
 				
 				addedJoint.connectedAnchor = new Vector2(hookTip.transform.localPosition.x, hookTip.transform.localPosition.y);
 				addedJoint.anchor = new Vector2(posHandLocal.x, posHandLocal.y);

@@ -100,6 +100,7 @@ namespace ZalbeTix.Weapons
 			}
 
 			bloodFountain.Stop();
+			wasMowerChewingBody = false;
 			
 			// The activate sound is faded only while it is still playing.
 			if (IsActive() && activateSource && activateSource.isPlaying)

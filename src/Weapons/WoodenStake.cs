@@ -60,6 +60,7 @@ namespace ZalbeTix.Weapons
 			{
 				heldStake = stakePool[nextStake];
 				SetNextStake();
+				heldStake.OnPickUp();
 				
 				// Clears blood from the recycled stake's previous use.
 				heldStake.bloodiedSpriteManager.Reset();

@@ -72,6 +72,12 @@ namespace ZalbeTix.Weapons
 			}
 		}
 		
+		public void OnPickUp()
+		{
+			// A recycled stake may still be in flight; held, it neither hits nor times out.
+			flying = false;
+		}
+		
 		public void OnLaunch()
 		{
 			timeThrown = Time.time;
