@@ -46,8 +46,8 @@ namespace ZalbeTix
                 randomSpawnPosition.x = UnityEngine.Random.Range(0f, screenBounds.playableWorldWidth) - screenBounds.playableWorldWidth / 2f + screenBounds.camera.transform.position.x;
                 randomSpawnPosition.y = screenBounds.GetWorldYOfScreenTop() - screenBounds.camera.transform.position.y + patchOffset;
 
-                // Half the patches get their y, taken from the camera, mirrored through zero,
-                // placing them below instead of above.
+                // Half the patches get their height above the camera mirrored, placing them below
+                // instead of above.
                 if (UnityEngine.Random.Range(0, 2) == 0)
                 {
                     randomSpawnPosition.y *= -1;
