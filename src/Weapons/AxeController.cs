@@ -156,15 +156,11 @@ namespace ZalbeTix.Weapons
             this.Activate( inputWorldPosition );
         }
 
-        /// <summary>
-        /// The first argument holds the release position, not a delta; it is passed to ThrowAxe for
-        /// that reason.
-        /// </summary>
-        public override void OnRelease(Vector3 inputWorldDelta, Collider2D overPart)
+        public override void OnRelease(Vector3 inputWorldPosition, Collider2D overPart)
         {
             if( this.IsActive() )
             {
-                this.ThrowAxe( inputWorldDelta );
+                this.ThrowAxe( inputWorldPosition );
                 Deactivate();
             }
         }

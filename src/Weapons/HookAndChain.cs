@@ -80,7 +80,7 @@ namespace ZalbeTix.Weapons
 			}
 		}
 
-		public override void OnRelease(Vector3 inputWorldDelta, Collider2D overPart)
+		public override void OnRelease(Vector3 inputWorldPosition, Collider2D overPart)
 		{
 			Deactivate();
 			if (HookedSomething())

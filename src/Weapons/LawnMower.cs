@@ -133,7 +133,7 @@ namespace ZalbeTix.Weapons
 			Activate(inputWorldPosition);
 		}
 
-		public override void OnRelease(Vector3 inputWorldDelta, Collider2D overPart)
+		public override void OnRelease(Vector3 inputWorldPosition, Collider2D overPart)
 		{
 			held = false;
 			timeReleased = Time.time;

@@ -145,11 +145,11 @@ namespace ZalbeTix.Weapons
 			Activate(inputWorldPosition);
 		}
 
-		public override void OnRelease(Vector3 inputWorldDelta, Collider2D overPart)
+		public override void OnRelease(Vector3 inputWorldPosition, Collider2D overPart)
 		{
 			if (IsActive())
 			{
-				ThrowMachete(inputWorldDelta);
+				ThrowMachete(inputWorldPosition);
 				Deactivate();
 			}
 		}
@@ -214,7 +214,7 @@ namespace ZalbeTix.Weapons
 		}
 		
 		/// <summary>
-		/// The parameter receives the release drag delta but is not used; the throw always aims at
+		/// The parameter receives the release position but is not used; the throw always aims at
 		/// the character's centre of mass.
 		/// </summary>
 		private void ThrowMachete(Vector3 fromPosition)

@@ -65,7 +65,7 @@ namespace ZalbeTix.Weapons
             Activate(inputWorldPosition);
         }
 
-        public override void OnRelease(Vector3 inputWorldDelta, Collider2D overPart)
+        public override void OnRelease(Vector3 inputWorldPosition, Collider2D overPart)
         {
             Deactivate();
         }
