@@ -164,7 +164,7 @@ namespace ZalbeTix.Character
 			{
 				// The overlap test is repeated per part and matched against the single topmost
 				// collider at that point.
-				if (part.collider == Physics2D.OverlapPoint(point, (int)characterPartsExistOn))
+				if (part.collider == Physics2D.OverlapPoint(point, characterPartsExistOn))
 				{
 					return part.collider;
 				}
@@ -174,7 +174,7 @@ namespace ZalbeTix.Character
 
 		public Collider2D[] GetPartsOver(Vector3 startPosition, Vector3 endPosition)
 		{
-			RaycastHit2D[] rayCastHits = Physics2D.LinecastAll(startPosition, endPosition, (int)characterPartsExistOn);
+			RaycastHit2D[] rayCastHits = Physics2D.LinecastAll(startPosition, endPosition, characterPartsExistOn);
 			Collider2D[] output = new Collider2D[rayCastHits.Length];
 			for (int i = 0; i < rayCastHits.Length; i++)
 			{

@@ -105,7 +105,7 @@ namespace ZalbeTix.Character
 
 			// Each of the first shownInjuriesSoftMax sprites is kept with this chance, so fewer
 			// than the soft max may be picked; e.g. 4 of 10 gives each a 0.4 chance.
-			float ratio = (float)shownInjuriesSoftMax / (float)injurySprites.Length;
+			float ratio = (float)shownInjuriesSoftMax / injurySprites.Length;
 
 			for (int i = 0; i < shownInjuriesSoftMax; i++)
 			{

@@ -63,7 +63,7 @@ namespace ZalbeTix.Weapons
 
                 if (primaryHitPart)
                 {
-                    Vector3 point = (Vector3)characterManager.GetBestIntersectionPointForEdge(primaryHitPart.transform.position, bladeEdgeStart.position, bladeEdgeEnd.position, true);
+                    Vector3 point = characterManager.GetBestIntersectionPointForEdge(primaryHitPart.transform.position, bladeEdgeStart.position, bladeEdgeEnd.position, true);
                     this.OnAxeStrikeBody(primaryHitPart, point);
                 }
                 else

@@ -218,7 +218,7 @@ namespace ZalbeTix.Weapons
 
             // Velocity is proportional to the remaining distance. For example, 0.5 units away at
             // followVelocity 20 gives 10 units per second, plus random shake.
-            transform.rigidbody2D.velocity = (Vector2)(deltaPosition * followVelocity + shakeDelta);
+            transform.rigidbody2D.velocity = deltaPosition * followVelocity + shakeDelta;
 
             if (IsActive())
             {

@@ -112,7 +112,7 @@ namespace ZalbeTix.Weapons
 
             // Move the bat to the input location
             var deltaPosition = positionOfLastWorldInput - transform.position;
-            transform.rigidbody2D.velocity = (Vector2)(deltaPosition * followVelocity);
+            transform.rigidbody2D.velocity = deltaPosition * followVelocity;
 
             if (IsActive())
             {

@@ -138,7 +138,7 @@ namespace ZalbeTix.Weapons
                     UpdateRotation();
 
                     var deltaPosition = positionOfLastWorldInput - transform.position;
-                    this.rigidbody2D.velocity = (Vector2)(deltaPosition * followVelocity);
+                    this.rigidbody2D.velocity = deltaPosition * followVelocity;
 
                     // Check for weapon stabbing into flesh
                     float speed = (lastBladeTipPosition - bladeTip.position).magnitude / Time.fixedDeltaTime;

@@ -156,7 +156,7 @@ namespace ZalbeTix.Weapons
 					
 					//Motion:
 					Vector3 vectorToMouse = positionOfLastWorldInput - transform.position;
-					Vector3 vibration = (Vector3)(Random.insideUnitCircle * vibrationIntensity);
+					Vector3 vibration = Random.insideUnitCircle * vibrationIntensity;
 					// Vibration adds up to vibrationIntensity in a random direction each physics
 					// step.
 					rigidbody2D.velocity = vectorToMouse * followVelocity + vibration;
