@@ -60,8 +60,8 @@ namespace ZalbeTix
                 instance.transform.parent = transform;
 
                 // One random factor for both axes keeps each patch undistorted.
-                float scaleX = UnityEngine.Random.Range(patchSizeMin, patchSizeMax);
-                instance.transform.localScale = new Vector3(scaleX, scaleX, 1);
+                float scale = UnityEngine.Random.Range(patchSizeMin, patchSizeMax);
+                instance.transform.localScale = new Vector3(scale, scale, 1);
                 SpriteRenderer spriteRenderer = instance.GetComponent<SpriteRenderer>();
 
                 patches.Add(spriteRenderer);

@@ -24,17 +24,17 @@ public class UIViewport : MonoBehaviour {
     void LateUpdate () {
         if (topLeft != null && bottomRight != null)
         {
-            Vector3 botLeft = sourceCamera.WorldToScreenPoint(topLeft.position);
-            Vector3 topRight = sourceCamera.WorldToScreenPoint(bottomRight.position);
+            Vector3 screenTopLeft = sourceCamera.WorldToScreenPoint(topLeft.position);
+            Vector3 screenBottomRight = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
             // With markers at screen (100, 500) and (300, 200) on a 1000x1000 screen, this gives
             // the viewport (0.1, 0.2, 0.2, 0.3).
             Rect rect = new Rect
     	    (
-    		    botLeft.x / Screen.width,
-      		    topRight.y / Screen.height,
-      		    (topRight.x - botLeft.x) / Screen.width,
-      		    (botLeft.y - topRight.y ) / Screen.height
+    		    screenTopLeft.x / Screen.width,
+      		    screenBottomRight.y / Screen.height,
+      		    (screenBottomRight.x - screenTopLeft.x) / Screen.width,
+      		    (screenTopLeft.y - screenBottomRight.y ) / Screen.height
             );
 
 

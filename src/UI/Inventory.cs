@@ -111,11 +111,11 @@ namespace ZalbeTix.UI
 			float xMin = inventoryPages[(int)currentTabState].scrollViewXMin;
 			float xMax = inventoryPages[(int)currentTabState].scrollViewXMax;
 			// Each arrow shows while the scroll view can still move toward the opposite bound.
-			bool show = (scrollView.transform.localPosition.x < xMax);
-			bool show2 = (scrollView.transform.localPosition.x > xMin);
+			bool showPointLeft = (scrollView.transform.localPosition.x < xMax);
+			bool showPointRight = (scrollView.transform.localPosition.x > xMin);
 
-			pointLeftSprite.SetActive(show);
-			pointRightSprite.SetActive(show2);
+			pointLeftSprite.SetActive(showPointLeft);
+			pointRightSprite.SetActive(showPointRight);
 		}
 
 		public void ToggleInventory()

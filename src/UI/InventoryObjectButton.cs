@@ -34,11 +34,11 @@ namespace ZalbeTix.UI
 			this.inventory = inventory;
 			this.bloodSupply = bloodSupply;
 
-			GameObject spritePrefab = GameObject.Instantiate(data.storeSpritePrefab, Vector3.zero, Quaternion.identity) as GameObject;
-			spritePrefab.transform.parent = spriteParent;
-			spritePrefab.transform.localPosition = data.storeSpritePrefab.transform.localPosition;
-			spritePrefab.transform.localRotation = data.storeSpritePrefab.transform.localRotation;
-			spritePrefab.transform.localScale = Vector3.one;
+			GameObject spriteInstance = GameObject.Instantiate(data.storeSpritePrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			spriteInstance.transform.parent = spriteParent;
+			spriteInstance.transform.localPosition = data.storeSpritePrefab.transform.localPosition;
+			spriteInstance.transform.localRotation = data.storeSpritePrefab.transform.localRotation;
+			spriteInstance.transform.localScale = Vector3.one;
 
 			bloodCost = data.bloodCost;
 

@@ -51,14 +51,14 @@ namespace ZalbeTix.Weapons
             if (flying)
             {
                 // Check for collision over two points instead of a single point (lasts one frame)
-                Collider2D[] charactersHit = characterManager.GetPartsOver(bladeEdgeStart.position, bladeEdgeEnd.position);
+                Collider2D[] partsHit = characterManager.GetPartsOver(bladeEdgeStart.position, bladeEdgeEnd.position);
                 
                 Collider2D primaryHitPart = null;
                 // Several parts can overlap the edge, but only the first returned one is struck,
                 // so an axe never sticks to two parts at once.
-                if (charactersHit.Length > 0)
+                if (partsHit.Length > 0)
                 {
-                    primaryHitPart = charactersHit.First();
+                    primaryHitPart = partsHit.First();
                 }
 
                 if (primaryHitPart)

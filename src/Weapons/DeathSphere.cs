@@ -266,18 +266,18 @@ namespace ZalbeTix.Weapons
         {
             // The curves are sampled in seconds since impact, so their time axes should span the 8
             // seconds of the sequence.
-            float timeScale = Time.time - timeDrillStarted;
+            float timeSinceDrillStarted = Time.time - timeDrillStarted;
 
             //Shake the drill
-            float drillForce = drillVibrationCurve.Evaluate(timeScale) * drillVibrationIntensity;
+            float drillForce = drillVibrationCurve.Evaluate(timeSinceDrillStarted) * drillVibrationIntensity;
             partDrillStuckTo.AddForce(Random.insideUnitCircle *  drillForce, ForceMode2D.Impulse);
 
-            Vector3 drillMovement = drillTip.up * drillMoveCurve.Evaluate(timeScale) * drillMoveSpeed;
+            Vector3 drillMovement = drillTip.up * drillMoveCurve.Evaluate(timeSinceDrillStarted) * drillMoveSpeed;
             // The position is moved directly while kinematic and parented, so the drill sinks
             // along its tip direction.
             transform.position += drillMovement;
 
-            if (Time.time - timeOfLastTick > bloodRewardTickCooldown && giveBloodCurve.Evaluate(timeScale) > 0f)
+            if (Time.time - timeOfLastTick > bloodRewardTickCooldown && giveBloodCurve.Evaluate(timeSinceDrillStarted) > 0f)
             {
                 AddBlood(Mathf.FloorToInt(bloodPerSecondWhileDrilling * bloodRewardTickCooldown));
                 ApplyDamage(0.1f);

@@ -185,14 +185,14 @@ namespace ZalbeTix.Weapons
 					}
 				}
 				
-				Collider2D[] stuckParts = character.GetPartsOver(impactPointLeft.position, impactPointRight.position);
+				Collider2D[] struckParts = character.GetPartsOver(impactPointLeft.position, impactPointRight.position);
 			
 				Collider2D partStruck = null;
 				Vector3 pointOfImpact = Vector3.zero;
-				if (stuckParts.Length > 0)
+				if (struckParts.Length > 0)
 				{
 					// Only the first overlapping part is chewed each step.
-					partStruck = stuckParts[0];
+					partStruck = struckParts[0];
 					
 					Vector2 bestImpactPoint = character.GetBestIntersectionPointForEdge(partStruck.transform.position, impactPointLeft.position, impactPointRight.position, true);
 					pointOfImpact = new Vector3(bestImpactPoint.x, bestImpactPoint.y, 0f);

@@ -108,12 +108,12 @@ namespace ZalbeTix.Weapons
 
         void UpdateRotation(Vector3 worldInput)
         {
-            Vector3 characterDiff = transform.position - worldInput;
-            characterDiff = characterDiff.normalized;
+            Vector3 inputToKnife = transform.position - worldInput;
+            inputToKnife = inputToKnife.normalized;
 
-            float angle = Vector3.Angle(characterDiff, Vector3.up);
+            float angle = Vector3.Angle(inputToKnife, Vector3.up);
             // Vector3.Angle is unsigned; negating for positive X gives a signed rotation about Z.
-            if (characterDiff.x > 0)
+            if (inputToKnife.x > 0)
             {
                 angle = angle * -1;
             }
@@ -145,12 +145,12 @@ namespace ZalbeTix.Weapons
             slidePos.y = slidePosToDisplay;
             slide.localPosition = slidePos;
 
-            float horizontalDisplacementThisFrame = slidePos.y - prevSlideY;
-            slideDistanceTravelled += Mathf.Abs(horizontalDisplacementThisFrame);
-            UpdateHornCheck(horizontalDisplacementThisFrame);
+            float slideDisplacementThisFrame = slidePos.y - prevSlideY;
+            slideDistanceTravelled += Mathf.Abs(slideDisplacementThisFrame);
+            UpdateHornCheck(slideDisplacementThisFrame);
         }
 
-        void UpdateHornCheck(float horizontalDisplacementThisFrame)
+        void UpdateHornCheck(float slideDisplacementThisFrame)
         {
             if (Time.time - timeOfLastHorn > hornCooldown)
             {
@@ -160,7 +160,7 @@ namespace ZalbeTix.Weapons
                 {
                     // Only outward motion counts, since a retracting slide gives a negative
                     // displacement.
-                    if (horizontalDisplacementThisFrame / Time.fixedDeltaTime > movementNeededPerSecondForHorn)
+                    if (slideDisplacementThisFrame / Time.fixedDeltaTime > movementNeededPerSecondForHorn)
                     {
                         sfxPlayer.Play(sfxHorn, hornPitchSequence[nextHornPitchIndex]);
                         timeOfLastHorn = Time.time;
