@@ -28,8 +28,7 @@ namespace ZalbeTix.Weapons
 			// Motor and gravity change only when the side flips, not every step.
 			if(mower.IsCharacterToTheRight() && !wasCharacterRightOfMower)
 			{
-				JointMotor2D motor;
-		        motor = new JointMotor2D();
+				JointMotor2D motor = new JointMotor2D();
 		        motor.motorSpeed = driveRightSpeed;
 		        // Torque is set high so the wheel turns at the target speed regardless of load.
 		        motor.maxMotorTorque = 10000;
@@ -47,8 +46,7 @@ namespace ZalbeTix.Weapons
 			}
 			else if(!mower.IsCharacterToTheRight() && wasCharacterRightOfMower)
 			{
-				JointMotor2D motor;
-		        motor = new JointMotor2D();
+				JointMotor2D motor = new JointMotor2D();
 		        motor.motorSpeed = driveLeftSpeed;
 		        motor.maxMotorTorque = 10000;
 		        wheel.motor = motor;
