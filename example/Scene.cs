@@ -7,8 +7,8 @@ namespace ZalbeTix.Example
 {
     /// <summary>
     /// Builds in code the scene and prefabs that Unity would load: managers, figure, weapons, backgrounds and the
-    /// interface, with blank placeholder art and silent clips. Everything is made under an inactive root, which
-    /// Build then activates so that GameManager.Awake wires the managers.
+    /// interface, with blank placeholder art and silent clips. The scene is made under an inactive root, which
+    /// Build then activates so that GameManager.Awake wires the managers; the prefabs stay under a second one.
     /// </summary>
     public partial class Scene
     {

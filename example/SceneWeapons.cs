@@ -50,8 +50,7 @@ namespace ZalbeTix.Example
             axe.bladeEndWeight = axe.draggedWeapon;
             axe.rootSpriteParent = Obj("Sprites", axe.draggedWeapon.transform);
             axe.spriteToFlip = axe.rootSpriteParent.transform;
-            SpriteRenderer sprite = SpriteObj("Axe", axe.spriteToFlip);
-            axe.bloodiedSpriteManager = Bloodied(BloodPerLevel, sprite);
+            axe.bloodiedSpriteManager = Bloodied(BloodPerLevel, SpriteObj("Axe", axe.spriteToFlip));
             axe.holdUprightForceLeftFacing = new Vector2(0.5f, 0f);
             axe.holdUprightForceRightFacing = new Vector2(-0.5f, 0f);
             axe.slashVelocityThresholdSquared = 16f;
@@ -89,8 +88,7 @@ namespace ZalbeTix.Example
             machete.bladeEndWeight = machete.draggedWeapon;
             machete.rootSpriteParent = Obj("Sprites", machete.draggedWeapon.transform);
             machete.spriteToFlip = machete.rootSpriteParent.transform;
-            SpriteRenderer sprite = SpriteObj("Machete", machete.spriteToFlip);
-            machete.bloodiedSpriteManager = Bloodied(BloodPerLevel, sprite);
+            machete.bloodiedSpriteManager = Bloodied(BloodPerLevel, SpriteObj("Machete", machete.spriteToFlip));
             machete.holdUprightForceLeftFacing = new Vector2(0.5f, 0f);
             machete.holdUprightForceRightFacing = new Vector2(-0.5f, 0f);
             machete.slashVelocityThresholdSquared = 16f;
@@ -159,11 +157,11 @@ namespace ZalbeTix.Example
             bat.holdUprightForceLeftFacing = new Vector2(0.5f, 0f);
             bat.holdUprightForceRightFacing = new Vector2(-0.5f, 0f);
             bat.bashVelocityThresholdSquared = 16f;
-            Transform blade = bat.draggedWeapon.transform;
-            bat.impactPointLeftFacingBase = Obj("Left Facing Base", blade, 0.1f, 0f).transform;
-            bat.impactPointLeftFacingTip = Obj("Left Facing Tip", blade, 0.5f, 0f).transform;
-            bat.impactPointRightFacingBase = Obj("Right Facing Base", blade, -0.1f, 0f).transform;
-            bat.impactPointRightFacingTip = Obj("Right Facing Tip", blade, -0.5f, 0f).transform;
+            Transform batBody = bat.draggedWeapon.transform;
+            bat.impactPointLeftFacingBase = Obj("Left Facing Base", batBody, 0.1f, 0f).transform;
+            bat.impactPointLeftFacingTip = Obj("Left Facing Tip", batBody, 0.5f, 0f).transform;
+            bat.impactPointRightFacingBase = Obj("Right Facing Base", batBody, -0.1f, 0f).transform;
+            bat.impactPointRightFacingTip = Obj("Right Facing Tip", batBody, -0.5f, 0f).transform;
             bat.bashCooldown = 0.5f;
             bat.bloodRewardOnBash = 6;
             bat.forceAppliedOnBash = 0.5f;

@@ -161,8 +161,7 @@ namespace ZalbeTix.Example
         /// <summary>One body part: collider and body on the parts layer, impact watcher and BodyPart marker.</summary>
         Rigidbody2D Part(string name, Transform figure, float x, float y, float width, float height, out Collider2D collider)
         {
-            SpriteRenderer sprite = SpriteObj(name, figure, x, y);
-            GameObject go = sprite.gameObject;
+            GameObject go = SpriteObj(name, figure, x, y).gameObject;
             go.layer = PartsLayer;
             collider = Box(go, width, height);
             Rigidbody2D body = Body(go);

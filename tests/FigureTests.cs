@@ -18,9 +18,9 @@ namespace ZalbeTix.Tests
             Assert.True(scene.expressions.shockedSet[0].activeSelf);
             Do("up", "wait 0.5");
             Assert.True(Health < afterSlash);
-            float health = Health / scene.damage.healthMax;
-            Assert.StartsWith(Mathf.FloorToInt((1f - health) * scene.damage.shownInjuriesSoftMax) + "/", player.Injuries());
-            Assert.Equal(20 - Mathf.FloorToInt(20f * health), player.Patches());
+            float healthLeft = Health / scene.damage.healthMax;
+            Assert.StartsWith(Mathf.FloorToInt((1f - healthLeft) * scene.damage.shownInjuriesSoftMax) + "/", player.Injuries());
+            Assert.Equal(20 - Mathf.FloorToInt(20f * healthLeft), player.Patches());
             Do("wait 1");
             Assert.True(scene.expressions.normalSet[0].activeSelf);
             Assert.False(scene.expressions.shockedSet[0].activeSelf);

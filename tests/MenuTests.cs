@@ -9,7 +9,7 @@ namespace ZalbeTix.Tests
     public class MenuTests : GameTest
     {
         [Fact]
-        public void SystemMenuOpensClosesClosesTheInventoryAndTogglesAudio()
+        public void SystemMenuClosesTheInventoryTogglesAudioAndCloses()
         {
             CloseTitle();
             Do("press Inventory_Button", "wait 0.5", "press System_Menu_Button", "wait 0.5");

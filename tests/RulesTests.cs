@@ -7,7 +7,7 @@ using ZalbeTix.Weapons;
 
 namespace ZalbeTix.Tests
 {
-    /// <summary>The rules the jobs rest on that need no scene.</summary>
+    /// <summary>The game's rules that need no scene.</summary>
     public class RulesTests
     {
         public RulesTests()

@@ -162,7 +162,7 @@ namespace ZalbeTix.Tests
         public void ABackgroundChangeAskedMidFadeOrForTheOneShownIsIgnored()
         {
             CloseTitle();
-            // The shown background's button, first in the row (at screen x 80, y 800): its name is also the background's.
+            // The shown background's button, first in the row (at screen x 80, y 800).
             Do("key 2", "press Inventory_Button", "wait 0.5", "press Backgrounds_Tab", "tap 80 800", "wait 0.2");
             Assert.Equal(0f, Overlay.a);
             Assert.Equal("Alley Music", Music.clip.name);
