@@ -51,9 +51,9 @@ namespace UnityEngine
             {
                 return;
             }
-            bool was = activeInHierarchy;
+            bool wasActive = activeInHierarchy;
             activeSelfField = value;
-            StandIn.OnHierarchyChange(this, was);
+            StandIn.OnHierarchyChange(this, wasActive);
         }
 
         internal void Attach(Component component)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Input and Touch: the touches and keys that StandIn feeds for the current frame.
+// Stand-in for Unity's UnityEngine.Input, Touch and Screen: the touches and keys that StandIn feeds for the current frame.
 using System.Collections.Generic;
 
 namespace UnityEngine

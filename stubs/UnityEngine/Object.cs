@@ -25,10 +25,10 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsNull(a), bn = IsNull(b);
-            if (an || bn)
+            bool aIsNull = IsNull(a), bIsNull = IsNull(b);
+            if (aIsNull || bIsNull)
             {
-                return an && bn;
+                return aIsNull && bIsNull;
             }
             return ReferenceEquals(a, b);
         }
@@ -71,7 +71,7 @@ namespace UnityEngine
             var source = (GameObject)original;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject copy = CloneTree(source, map);
-            foreach (var pair in new List<KeyValuePair<object, object>>(map))
+            foreach (var pair in map)
             {
                 if (pair.Key is Component c && !(c is Transform))
                 {
@@ -95,11 +95,11 @@ namespace UnityEngine
             copy.layer = source.layer;
             copy.tag = source.tag;
             copy.activeSelfField = source.activeSelf;
-            Transform st = source.transform, ct = copy.transform;
-            map[st] = ct;
-            ct.localPosition = st.localPosition;
-            ct.localRotation = st.localRotation;
-            ct.localScale = st.localScale;
+            Transform sourceTransform = source.transform, copyTransform = copy.transform;
+            map[sourceTransform] = copyTransform;
+            copyTransform.localPosition = sourceTransform.localPosition;
+            copyTransform.localRotation = sourceTransform.localRotation;
+            copyTransform.localScale = sourceTransform.localScale;
             foreach (Component c in source.components)
             {
                 if (c is Transform)
@@ -110,11 +110,11 @@ namespace UnityEngine
                 copy.Attach(clone);
                 map[c] = clone;
             }
-            foreach (Transform child in st.children)
+            foreach (Transform child in sourceTransform.children)
             {
                 GameObject childCopy = CloneTree(child.gameObject, map);
-                childCopy.transform.parentField = ct;
-                ct.children.Add(childCopy.transform);
+                childCopy.transform.parentField = copyTransform;
+                copyTransform.children.Add(childCopy.transform);
             }
             return copy;
         }

@@ -36,10 +36,6 @@ namespace UnityEngine
             get { return rigidbody2D; }
         }
 
-        internal bool Live
-        {
-            get { return enabled && !destroyed && gameObject.activeInHierarchy; }
-        }
 
         internal virtual bool Contains(Vector2 point)
         {
@@ -112,11 +108,11 @@ namespace UnityEngine
                 for (int i = 0; i < 4; i++)
                 {
                     var corner = new Vector3(center.x + size.x / 2f * (i % 2 == 0 ? -1 : 1), center.y + size.y / 2f * (i < 2 ? -1 : 1), 0f);
-                    Vector3 w = transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, corner);
-                    minX = Mathf.Min(minX, w.x);
-                    maxX = Mathf.Max(maxX, w.x);
-                    minY = Mathf.Min(minY, w.y);
-                    maxY = Mathf.Max(maxY, w.y);
+                    Vector3 worldCorner = transform.position + transform.rotation * Vector3.Scale(transform.lossyScale, corner);
+                    minX = Mathf.Min(minX, worldCorner.x);
+                    maxX = Mathf.Max(maxX, worldCorner.x);
+                    minY = Mathf.Min(minY, worldCorner.y);
+                    maxY = Mathf.Max(maxY, worldCorner.y);
                 }
                 return new Rect(minX, minY, maxX - minX, maxY - minY);
             }
@@ -229,7 +225,7 @@ namespace UnityEngine
             // so a parent body's move does not carry a simulated child.
             List<Rigidbody2D> bodies = Live<Rigidbody2D>().FindAll(b => b.Simulated);
             bodies.Sort((a, b) => Depth(a.transform).CompareTo(Depth(b.transform)));
-            var poses = new List<(Vector3, Quaternion)>();
+            var poses = new List<(Vector3 position, Quaternion rotation)>();
             foreach (Rigidbody2D body in bodies)
             {
                 body.velocity += gravity * body.gravityScale * dt;
@@ -237,8 +233,8 @@ namespace UnityEngine
             }
             for (int i = 0; i < bodies.Count; i++)
             {
-                bodies[i].transform.position = poses[i].Item1;
-                bodies[i].transform.rotation = poses[i].Item2;
+                bodies[i].transform.position = poses[i].position;
+                bodies[i].transform.rotation = poses[i].rotation;
             }
             foreach (DistanceJoint2D joint in Live<DistanceJoint2D>())
             {
@@ -276,14 +272,14 @@ namespace UnityEngine
         static void Contacts()
         {
             List<Collider2D> colliders = Live<Collider2D>().FindAll(c => c.enabled);
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ba = a.attachedRigidbody, bb = b.attachedRigidbody;
-                    if (ba == bb || !((ba != null && ba.Simulated) || (bb != null && bb.Simulated)))
+                    Rigidbody2D bodyA = a.attachedRigidbody, bodyB = b.attachedRigidbody;
+                    if (bodyA == bodyB || !((bodyA != null && bodyA.Simulated) || (bodyB != null && bodyB.Simulated)))
                     {
                         continue;
                     }
@@ -294,25 +290,25 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    now.Add((a, b));
+                    touching.Add((a, b));
                     if (!overlapping.Contains((a, b)))
                     {
                         var point = new Vector2(Mathf.Max(ra.xMin, rb.xMin) + overlapX / 2f, Mathf.Max(ra.yMin, rb.yMin) + overlapY / 2f);
-                        Vector2 va = ba != null ? ba.velocity : Vector2.zero, vb = bb != null ? bb.velocity : Vector2.zero;
+                        Vector2 va = bodyA != null ? bodyA.velocity : Vector2.zero, vb = bodyB != null ? bodyB.velocity : Vector2.zero;
                         a.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = vb - va, contacts = new[] { new ContactPoint2D { point = point, collider = b, otherCollider = a } } }, SendMessageOptions.DontRequireReceiver);
                         b.gameObject.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = va - vb, contacts = new[] { new ContactPoint2D { point = point, collider = a, otherCollider = b } } }, SendMessageOptions.DontRequireReceiver);
                     }
-                    if (bb == null && ba != null && ba.Simulated)
+                    if (bodyB == null && bodyA != null && bodyA.Simulated)
                     {
-                        PushOut(ba, ra, rb);
+                        PushOut(bodyA, ra, rb);
                     }
-                    else if (ba == null && bb != null && bb.Simulated)
+                    else if (bodyA == null && bodyB != null && bodyB.Simulated)
                     {
-                        PushOut(bb, rb, ra);
+                        PushOut(bodyB, rb, ra);
                     }
                 }
             }
-            overlapping = now;
+            overlapping = touching;
         }
 
         /// <summary>Moves the body out along the axis of least penetration and stops it on that axis.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Random: a static class of seeded random numbers for running the game scripts without the engine.
+// Stand-in for Unity's UnityEngine.Random: a static class of random numbers, seedable with InitState, for running the game scripts without the engine.
 using System;
 
 namespace UnityEngine

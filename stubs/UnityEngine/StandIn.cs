@@ -198,12 +198,12 @@ namespace UnityEngine
 
         internal static void OnHierarchyChange(GameObject go, bool wasActive)
         {
-            bool now = go.activeInHierarchy;
-            if (!wasActive && now)
+            bool isActive = go.activeInHierarchy;
+            if (!wasActive && isActive)
             {
                 OnBecameActive(go);
             }
-            else if (wasActive && !now)
+            else if (wasActive && !isActive)
             {
                 OnBecameInactive(go);
             }

@@ -41,7 +41,7 @@ namespace UnityEngine
                 Vector3 worldPosition = position;
                 Quaternion worldRotation = rotation;
                 Vector3 worldScale = lossyScale;
-                bool was = gameObject.activeInHierarchy;
+                bool wasActive = gameObject.activeInHierarchy;
                 if (parentField != null)
                 {
                     parentField.children.Remove(this);
@@ -55,7 +55,7 @@ namespace UnityEngine
                 rotation = worldRotation;
                 Vector3 parentScale = value != null ? value.lossyScale : Vector3.one;
                 localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
-                StandIn.OnHierarchyChange(gameObject, was);
+                StandIn.OnHierarchyChange(gameObject, wasActive);
             }
         }
 

@@ -73,8 +73,8 @@ namespace UnityEngine
 
         public static float Angle(Vector3 from, Vector3 to)
         {
-            float d = Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f);
-            return (float)(Math.Acos(d) * 180.0 / Math.PI);
+            float cos = Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f);
+            return (float)(Math.Acos(cos) * 180.0 / Math.PI);
         }
 
         public static float Distance(Vector3 a, Vector3 b)
