@@ -68,7 +68,7 @@ namespace ZalbeTix.Weapons
             for( int i = 0; i < MAX_AXE_INSTANCES; i++ )
             {
                 GameObject axeInstance = Instantiate( this.thrownAxeInstancePrefab, Vector3.zero, Quaternion.identity ) as GameObject;
-                axeInstance.name = "Thrown Machete - Instance " + i;
+                axeInstance.name = "Thrown Axe - Instance " + i;
                 axeInstance.transform.parent = this.transform;
 
                 AxeThrownInstance instance = axeInstance.GetComponent< AxeThrownInstance>();
