@@ -77,7 +77,7 @@ namespace ZalbeTix.Character
 			expressionManager = GetComponent<ExpressionManager>();
 			if(!expressionManager)
 			{
-				Debug.LogError("Character Manager Not Found");
+				Debug.LogError("Expression Manager Not Found");
 			}
 
 			healthCurrent = healthMax;

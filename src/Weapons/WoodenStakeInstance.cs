@@ -100,8 +100,8 @@ namespace ZalbeTix.Weapons
 			transform.parent = partHit.transform;
 			rigidbody2D.velocity = Vector3.zero;
 			rigidbody2D.isKinematic = true;
-			// Blood is added twice: once through the controller's sprite manager and once through
-			// this instance's own.
+			// The supply gets the blood once, but two sprite managers count it: the controller's,
+			// through AddBlood, and this instance's own.
 			stakeController.AddBlood(bloodRewardOnThrownHit);
 			bloodiedSpriteManager.Update(bloodRewardOnThrownHit);
 			stakeController.ApplyDamage(damageOnThrownHit);
